@@ -13,7 +13,7 @@ namespace Intellect
     /// Exports account rows for exportable clients into one text file per firm number, under a
     /// folder named after that firm.
     /// </summary>
-    public class Intellectfilexport : BllDisposable
+    public partial class Intellectfilexport : BllDisposable
     {
         /// <summary>
         /// Returns the exported rows, or null on any failure or when nothing matches;
@@ -813,7 +813,7 @@ namespace Intellect
                     if (Regex.Match(lo_er.StackTrace, @":line\s*\d+").Index > 0)
                     {
                         // The line number is read from the text after ":line " in the stack trace.
-                        ErrorLN = Convert.ToInt32(lo_er.StackTrace.Substring(lo_er.StackTrace.IndexOf(":line", 0) + 6));
+                        ErrorLN = Convert.ToInt32(lo_er.StackTrace.Substring(lo_er.StackTrace.IndexOf(":line", 0) + 6).Split()[0]);
                     }
                 }
 

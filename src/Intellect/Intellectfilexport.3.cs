@@ -10,7 +10,7 @@ namespace Intellect
     using BLL;
 
 
-    public class Intellectfilexport : BllDisposable
+    public partial class Intellectfilexport : BllDisposable
     {
 
         public DataTable Branchcreation(

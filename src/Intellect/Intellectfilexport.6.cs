@@ -11,7 +11,7 @@ using EmbeddedAssemblies;
 
 namespace Intellect
 {
-    public class Intellectfilexport : BllDisposable
+    public partial class Intellectfilexport : BllDisposable
     {
         public DataTable Financialposition(string tcFilepath, ldclasslibrary loLdcommon, int tnEntireclient, string tcClientlike, int tnOnlyactiveclient, string tcFirmFilter, out string tcFinancialfile, string tcVersionnumber, int tnClearbalance, DateTime tdFinancialupto, string tcExchangecode, int tnProductcode, string tcProductfilter, Boolean tlGeneratefile, int tnIgnoreprovider, DateTime tdStartdate, int tnExcludeSuspendedscrip, int tnLoginfirm, double tnHaircut, int tnDatasessionid)
         {
@@ -528,7 +528,7 @@ namespace Intellect
                 {
                     if (Regex.Match(lopexc.StackTrace, @":line\s\d").Index > 0)
                     {
-                        lnLinenumber = Convert.ToInt32(lopexc.StackTrace.Substring(lopexc.StackTrace.IndexOf(":line", 0) + 6));
+                        lnLinenumber = Convert.ToInt32(lopexc.StackTrace.Substring(lopexc.StackTrace.IndexOf(":line", 0) + 6).Split()[0]);
                     }
                 }
                 loLdcommon.gcErrormessage = "** Error during financial position - " + lopexc.Message + Environment.NewLine + "Routine :" + MethodBase.GetCurrentMethod().Name + " - near line number " + lnLinenumber.ToString();

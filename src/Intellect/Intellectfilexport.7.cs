@@ -10,7 +10,7 @@ using EmbeddedAssemblies;
 
 namespace Intellect
 {
-    public class Intellectfilexport : BllDisposable
+    public partial class Intellectfilexport : BllDisposable
     {
         public void Intellect_Stockfile(string tcFirmfilter, System.DateTime tdPoadate, string tcFilepath, int tnVarmargin, string tcVersioncontrol, out DataTable tblFilename, out DataTable tblErrorlog, int tnDeducttodayqty, int tnIpaddress, out DataTable tblStockdetails, int tnLoginFirm, int tnActiveclients, ldclasslibrary loLdcommon, string tcFirstoperation, int tnProductcontrol, out DataTable tblFinance, string tcIsinHoldfile, int tnEntireStockbenefit, int tnCostaverageprice, string tcCostHoldfile, string tcNonIsinHoldfile, int tnIgnoreProvider)
         {
