@@ -8,7 +8,7 @@ using System.IO.Compression;
 
 namespace Intellect
 {
-    public class Intellectfilexport : BLL.BllDisposable
+    public partial class Intellectfilexport : BLL.BllDisposable
     {
         public DataTable Clientdpidcreation(string tcFilepath, string tcFilename, Ldcommon.ldclasslibrary loLdcommon, out DataTable tblFilename, string tcFirmfilter, string tcVersioncontrol)
         {
@@ -225,7 +225,7 @@ namespace Intellect
                     Match mathclt = Regex.Match(ex.StackTrace, @"\.cs:\bline\b");
                     if (mathclt.Index > 0)
                     {
-                        lnLinenumber = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf((@":line ").ToString(), 0) + 6));
+                        lnLinenumber = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf((@":line ").ToString(), 0) + 6).Split()[0]);
                     }
                 }
                 loLdcommon.gcErrormessage = "Error Message 331:" + ex.Message + Environment.NewLine + " Method name: " + MethodBase.GetCurrentMethod().Name + " Line Number:" + lnLinenumber.ToString();

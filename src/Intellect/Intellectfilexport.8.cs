@@ -68,7 +68,7 @@ namespace Intellect {
 				lcSql = string.Empty;
 
 
-				lcSql += "select a.keyfld,a.keyflagvalue from cbsSetup a  where  a.cmContactkeyfld='IN'";
+				lcSql += "select a.keyfld,a.keyflagvalue,'' Filename,0 RowCount from cbsSetup a  where  a.cmContactkeyfld='IN'";
 				lcSql += " and rtrim(a.setupkeyfld)='3'";
 				lcSql += " order by a.keyfld";
 				loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
@@ -92,9 +92,9 @@ namespace Intellect {
 				lcSql += ",nvl(Accusers.Fingervalue,0) as Fingervalue";
 				lcSql += ",Accusers.AB_BRANCH_CODE";
 				lcSql += ",nvl(lap_mst_bill_tax.composite_indicator,'N') as composite_indicator";
-				lcSql += ",nvl(msttransactionmain.contrafirmkey,'000000000000N')";
+				lcSql += ",nvl(msttransactionmain.contrafirmkey,'000000000000N') contrafirmkey";
 				lcSql += ",msttransactionmain.Referencenumber";
-				lcSql += ",msttransactionmain.Transactionamount";
+				lcSql += ",msttransactionmain.Transactionamount,MOE_GL_CODE,MOE,acchead.COA_NATURE,acchead.COA_ENTITY_TYPE,INTERNAL_REF_NO";
 				lcSql += " From Mstfirm";
 				lcSql += " Inner Join Mstchqcardtrn on Mstfirm.FirmKeyfld = Mstchqcardtrn.Firmkeyfld";
 				lcSql += " Inner join msttransactionmain on msttransactionmain.firmkeyfld=mstchqcardtrn.firmkeyfld And msttransactionmain.mstchqcardtrnkeyfld=mstchqcardtrn.keyfld";
@@ -112,9 +112,11 @@ namespace Intellect {
 				lcSql += " left outer join accusers";
 				lcSql += " on Accusers.Authoriseduser = msttransactionmain.lastuserid";
 				lcSql += " WHERE lap_mst_bill_tax.MOC is not null and nvl(Lap_Mst_Bill_Subhead.BILL_SUBHEAD_CODE,'N') not in('INT') and mstchqcardtrn.Bankchequedate ";
-				lcSql += " Between trunc(to_date(:firmnumber ";
+				lcSql += " Between trunc(to_date(:trandate,'mm/dd/yyyy')) And trunc(to_date(:trandate,'mm/dd/yyyy')) And Mstfirm.FirmKeyfld=:firmnumber";
 				loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
+				loLdcommon.moDataadapter.SelectCommand.BindByName = true;
 				loLdcommon.moDataadapter.SelectCommand.Parameters.Add(new OracleParameter("firmnumber", loLdcommon.gcFirmnumber));
+				loLdcommon.moDataadapter.SelectCommand.Parameters.Add(new OracleParameter("trandate", tdTransactiondate.ToString("MM/dd/yyyy")));
 				ldtDatacheck = new DataTable();
 
 				int lnRowcount = loLdcommon.moDataadapter.Fill(ldtDatacheck);

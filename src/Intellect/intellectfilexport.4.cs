@@ -75,10 +75,10 @@ namespace Intellect
                 /*************************************/
                 /******** Export Client Bank *********/
                 /*************************************/
-                lcSubroutinename = "LCLM_LOAD_EXPORTCLIENTBANK";
-                lcSubroutinename += loLdcommon.gscLdstringaddslash;
-                lcSubroutinename += "EXPORT";
-                lcSubroutinename += loLdcommon.gscLdscrbeo;
+                lcSubroutinename = "select '' " + loLdcommon.gscLdappfilenamexml;
+                lcSubroutinename += ", 0 ";
+                lcSubroutinename += loLdcommon.gscLdappstatus;
+                lcSubroutinename += " from dual";
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSubroutinename, loLdcommon.gcConn);
                 // This fill supplies only the schema of tblFilename; the rows for the files are
                 // added below.
@@ -214,13 +214,12 @@ namespace Intellect
                 int lnColumnnumber = 0;
                 // A line number is parsed only when the stack trace matches the client bank
                 // pattern past its first character. The +6 skips the line-number marker, and the
-                // rest of the trace must be all digits; otherwise Convert.ToInt32 throws inside
-                // this catch block.
+                // number runs to the first blank after it.
                 if (Regex.IsMatch(loErr.StackTrace, loLdcommon.gscLdpatternclientbank) == true)
                 {
                     if (Regex.Match(loErr.StackTrace, loLdcommon.gscLdpatternclientbank).Index > 0)
                     {
-                        lnColumnnumber = Convert.ToInt32(loErr.StackTrace.Substring(loErr.StackTrace.IndexOf(loLdcommon.gscLdlinenumber, 0) + 6));
+                        lnColumnnumber = Convert.ToInt32(loErr.StackTrace.Substring(loErr.StackTrace.IndexOf(loLdcommon.gscLdlinenumber, 0) + 6).Split()[0]);
                     }
                 }
 
