@@ -33,3 +33,18 @@ create table Acchead (FirmKeyfld integer, AccheadKeyfld integer, ACC_SUB_CODE te
 create table Lap_Mst_Bill_Subhead (BILL_SUBHEAD_CODE text);
 create table lap_mst_bill_tax (MOC integer, MOC_TEXT text, composite_indicator text, MOE_GL_CODE text, MOE text);
 create table Accusers (Authoriseduser text, Fingervalue integer, AB_BRANCH_CODE text);
+
+-- Clientexport
+create table client (client_uid integer, client_code text, client_name text, option_flag text, internet_client integer,
+    minimum_filesize integer, added_date text, intern_prefix text);
+create table client_address1 (client_uid integer, client_address1 text, time_created_mfdc text);
+create table client_modcodes (client_uid integer, modcode text, description text, action_code text, response_code text, CLIENT_UID_E text);
+create table EXPORTED_CLIENT (client_uid integer);
+create table search_code (client_uid integer, entry_uid integer);
+create table entry (entry_uid integer, firm_number integer, ref_number text, modcode text, x_rec_deleted text,
+    time_created_mfdc text, time_created_mfdnc text);
+create table debtor (entry_uid integer, last_name text, first_name text, middle_name text, company text, city text, state text, ssn text);
+create table party (last_name text, first_name text, middle_name text, company text, city text, state text);
+create table action (action_uid integer, entry_uid integer, action_code text, date_sent text, date_time_stamp text);
+create table account (action_uid integer, account_number text, balance numeric, interest numeric, other numeric);
+create table file_control (ref_number text, firm_number integer, open_date text, response_code text, account_number text);

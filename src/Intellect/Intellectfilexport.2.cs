@@ -147,7 +147,7 @@ namespace Intellect
                     + "  then 'N'"
                     + "  when 's'"
                     + "  then 'N'"
-                    + "  else 'Y' end as export_option"
+                    + "  else 'Y' end as export_option, '' filecode, 0 fncfilecode"
                     + " from client"
                     + " where client.option_flag not in ('c', 'x')"
                     + " order by client_code";
@@ -174,7 +174,7 @@ namespace Intellect
                              + " and (substr(entry.firm_number, 1, length(to_number(:firm_filter))) = to_number(:firm_filter)"
                              + " or substr(entry.firm_number, 1, length(to_number(:firm_filter))) = to_number(:firm_filter))"
                              + " and search_code.entry_uid = entry.entry_uid "
-                             + " and entry.x_rec_deleted <> ''1'' "
+                             + " and entry.x_rec_deleted <> '1' "
                              + ") as fdc_entry_count";
 
                     // lcClientCondition refers to the fdc_entry_count column produced by the
@@ -190,7 +190,7 @@ namespace Intellect
                              + " and (substr(entry.firm_number, 1, length(to_number(:firm_filter))) = to_number(:firm_filter)"
                              + " or substr(entry.firm_number, 1, length(to_number(:firm_filter))) = to_number(:firm_filter))"
                              + " and search_code.entry_uid = entry.entry_uid"
-                             + " and entry.x_rec_deleted <> ''1'' "
+                             + " and entry.x_rec_deleted <> '1' "
                              + ") as fdnc_entry_count";
 
 
@@ -220,9 +220,9 @@ namespace Intellect
                     + " client.client_code as fdc_client_code"
                     + ", client.client_name as fdc_client_name"
                     + ", client.client_uid as fdc_client_uid"
-                    + ", case client.option_flag when ''n'' then ''N'' when ''s'' then ''N'' else ''Y'' end as fdc_option_code"
+                    + ", case client.option_flag when 'n' then 'N' when 's' then 'N' else 'Y' end as fdc_option_code"
                     + ", description as fdc_modcode_desc"
-                    + ", case when upper(client_modcodes.action_code) in (''SY'',''NA'',''NP'',''DL'') then ''Y'' else ''N'' end as fdc_processing_code"
+                    + ", case when upper(client_modcodes.action_code) in ('SY','NA','NP','DL') then 'Y' else 'N' end as fdc_processing_code"
                     + ", upper(client_modcodes.response_code) as fdc_response_code"
                     + ", entry.firm_number as fdc_firm_number"
                     + ", entry.ref_number as fdc_ref_number"
@@ -244,20 +244,20 @@ namespace Intellect
                 // Known placeholder SSN values become empty strings and dashes are removed. For
                 // example, 123-45-6789 becomes 123456789.
                 lcSql = lcSql + ", case when debtor.ssn is not null"
-                    + "   and debtor.ssn <> ''0''"
-                    + "   and debtor.ssn <> ''000000000''"
-                    + "   and debtor.ssn <> ''<< unused >>''"
-                    + "  then replace(debtor.ssn,''-'','''')"
-                    + "  else ''''"
+                    + "   and debtor.ssn <> '0'"
+                    + "   and debtor.ssn <> '000000000'"
+                    + "   and debtor.ssn <> '<< unused >>'"
+                    + "  then replace(debtor.ssn,'-','')"
+                    + "  else ''"
                     + "  end as fdc_ssn_or_alternativessn";
                 lcSql = lcSql + " from client_modcodes, entry, debtor, party upper_debtor, search_code";
                 lcSql = lcSql + ", account, action";
-                lcSql = lcSql + ", EXPORTED_CLIENT";
+                lcSql = lcSql + ", EXPORTED_CLIENT, client";
                 if (tcVersioncontrol.Trim() == "intellect_versioncontrol")
                 {
                     lcSql = lcSql + ", file_control";
                 }
-                lcSql = lcSql + " where exported_client.client_uid = client_modcodes.client_uid";
+                lcSql = lcSql + " where exported_client.client_uid = client_modcodes.client_uid and client.client_uid = exported_client.client_uid";
                 lcSql = lcSql + " and client_modcodes.modcode = entry.modcode ";
                 lcSql = lcSql + " and upper_debtor.last_name = debtor.last_name";
                 lcSql = lcSql + " and upper_debtor.first_name = debtor.first_name";
@@ -267,17 +267,17 @@ namespace Intellect
                 lcSql = lcSql + " and upper_debtor.state = debtor.state";
                 lcSql = lcSql + " and upper_debtor.city is not null";
                 lcSql = lcSql + " and upper_debtor.state is not null";
-                lcSql = lcSql + " and account.account_number not like ''DEBTRAC%''";
-                lcSql = lcSql + " and account.account_number not like ''IA%''";
+                lcSql = lcSql + " and account.account_number not like 'DEBTRAC%'";
+                lcSql = lcSql + " and account.account_number not like 'IA%'";
                 lcSql = lcSql + " and exported_client.client_uid = search_code.client_uid";
                 lcSql = lcSql + " and search_code.entry_uid = entry.entry_uid";
                 lcSql = lcSql + " and entry.entry_uid = debtor.entry_uid";
                 lcSql = lcSql + " and entry.entry_uid = action.entry_uid";
                 lcSql = lcSql + " and action.action_uid = account.action_uid";
-                lcSql = lcSql + " and upper(action.action_code) not in (''GK'',''EO'')";
-                lcSql = lcSql + " and trim(entry.modcode) not in ('''')";
-                lcSql = lcSql + " and entry.x_rec_deleted = ''False''";
-                lcSql = lcSql + " and upper(client_modcodes.response_code) not in (''X'', '''',''none'')";
+                lcSql = lcSql + " and upper(action.action_code) not in ('GK','EO')";
+                lcSql = lcSql + " and trim(entry.modcode) not in ('')";
+                lcSql = lcSql + " and entry.x_rec_deleted = 'False'";
+                lcSql = lcSql + " and upper(client_modcodes.response_code) not in ('X', '','none')";
                 lcSql = lcSql + " and (1 = 1)";
                 if (tcVersioncontrol.Trim() == "intellect_versioncontrol")
                 {
@@ -289,14 +289,14 @@ namespace Intellect
                         + " and file_control.open_date(+) = trunc(action.date_sent) "
                         + " and file_control.response_code(+) = client_modcodes.response_code "
                         + " and account.account_number is not null "
-                        + " and nvl(file_control.account_number,'''') <> trim(account.account_number) ";
+                        + " and nvl(file_control.account_number,'') <> trim(account.account_number) ";
                 }
                 // When the export criterion is time_created_mfdc, these filters are skipped here.
                 // The date range is applied through lcFilter at line 82 instead.
                 if (!(tcExportcriteria == "time_created_mfdc"))
                 {
-                    lcSql = lcSql + " and trim(action.action_code) = trim(''DC'')";
-                    lcSql = lcSql + " and (client.option_flag in ( ''N'',''n'',''S'',''s''))";
+                    lcSql = lcSql + " and trim(action.action_code) = trim('DC')";
+                    lcSql = lcSql + " and (client.option_flag in ( 'N','n','S','s'))";
                     lcSql = lcSql + " and entry.time_created_mfdc > client.minimum_filesize ";
                     lcSql = lcSql + " and entry.time_created_mfdc is not null";
                     if (tnTimeselection == 1)
@@ -351,8 +351,8 @@ namespace Intellect
                 {
                     lcSql = lcSql + ", file_control";
                 }
-                lcSql = lcSql + ", EXPORTED_CLIENT";
-                lcSql = lcSql + " where exported_client.client_uid = client_modcodes.client_uid";
+                lcSql = lcSql + ", EXPORTED_CLIENT, client";
+                lcSql = lcSql + " where exported_client.client_uid = client_modcodes.client_uid and client.client_uid = exported_client.client_uid";
                 lcSql = lcSql + " and client_modcodes.modcode = entry.modcode ";
                 lcSql = lcSql + " and upper_debtor.last_name = debtor.last_name";
                 lcSql = lcSql + " and upper_debtor.first_name = debtor.first_name";
@@ -371,7 +371,7 @@ namespace Intellect
                 lcSql = lcSql + " and action.action_uid = account.action_uid";
                 lcSql = lcSql + " and upper(action.action_code) not in ('GK','EO')";
                 lcSql = lcSql + " and trim(entry.modcode) not in ('')";
-                lcSql = lcSql + " and entry.x_rec_deleted = ''False''";
+                lcSql = lcSql + " and entry.x_rec_deleted = 'False'";
                 lcSql = lcSql + " and upper(client_modcodes.response_code) not in ('X', '','none')";
                 lcSql = lcSql + " and (1 = 1)";
                 if (tcVersioncontrol.Trim() == "intellect_versioncontrol")
@@ -454,7 +454,7 @@ namespace Intellect
                 lcSql = lcSql + ",'NONE','MINBALANCE2','MINBALANCE3','MAXBALANCE2','MAXBALANCE3','EXPORT_CLIENTCODE'";
                 lcSql = lcSql + ",'EXPORT_CLIENTCODE2','EXPORT_CLIENTCODE3','SUBCLIENT2'";
                 lcSql = lcSql + ",'SUBCLIENT3','MAKE_SUBJECTDNC','SUBCLIENT1'))";
-                lcSql = lcSql + "))";
+                lcSql = lcSql + ")))";
                 lcSql = lcSql + ", CLIENT_LIST_2 as (";
                 lcSql = lcSql + " select MAX_FDC.fdc_client_code";
                 lcSql = lcSql + " from MAX_FDC";
@@ -462,12 +462,10 @@ namespace Intellect
                 lcSql = lcSql + " and MAX_FDC.fdc_client_code in";
                 lcSql = lcSql + "( select TEMP_FDNC.fdc_client_code";
                 lcSql = lcSql + " from TEMP_FDNC where TEMP_FDNC.fdc_processing_code = 'Y' and TEMP_FDNC.fdc_response_code NOT IN ('') ";
-                lcSql = lcSql + " and ( )";
                 lcSql = lcSql + " minus";
-                lcSql = lcSql + " select distinct TEMP_FDC.fdc_client_code --, TEMP_FDC.fdc_response_code";
+                lcSql = lcSql + " select distinct TEMP_FDC.fdc_client_code";
                 lcSql = lcSql + " from TEMP_FDC , TEMP_FDC TEMP_FDC_1";
                 lcSql = lcSql + " where TEMP_FDC.fdc_processing_code = 'Y'";
-                lcSql = lcSql + "  --and ( TEMP_FDC.fdc_response_code LIKE 'MIN%' OR TEMP_FDC.fdc_response_code LIKE 'MAX%' OR TEMP_FDC.fdc_response_code = 'NONE' )";
                 lcSql = lcSql + " and TEMP_FDC.fdc_response_code NOT IN ('X','')";
                 lcSql = lcSql + " and TEMP_FDC.fdc_client_code = TEMP_FDC_1.fdc_client_code";
                 lcSql = lcSql + " and TEMP_FDC.fdc_client_code in ( select fdc_client_code from MAX_FDC where MAX_FDC.fdc_option_code = 'Y') ";
@@ -523,11 +521,11 @@ namespace Intellect
                 lcSql = lcSql + " where TEMP_FDNC.fdc_processing_code = 'Y'";
                 lcSql = lcSql + " and TEMP_FDNC.fdc_client_code in";
                 lcSql = lcSql + " ( select fdc_client_code from CLIENT_LIST_2 EXCEPT select fdc_client_code from TEMP_FDC)";
-                // When the firm number is honoured, the block is closed here. Otherwise the firm
-                // filter text is appended in its place.
+                // When the firm number is honoured, nothing is added here. Otherwise the firm
+                // filter text is appended.
                 if (tnIgnoreFirmnumber == 0)
                 {
-                    lcSql = lcSql + " )";
+                    lcSql = lcSql + " ";
                 }
                 else
                 {
@@ -561,7 +559,7 @@ namespace Intellect
                     + " and TEMP_FDC.fdc_client_code in ( select fdc_client_code from CLIENT_LIST_1 intersect select fdc_client_code from TEMP_FDC)";
                 if (tnIgnoreFirmnumber == 0)
                 {
-                    lcSql = lcSql + " )";
+                    lcSql = lcSql + " ";
                 }
                 else
                 {
@@ -576,14 +574,14 @@ namespace Intellect
                 lcSql = lcSql + ", exportable.fdc_response_code";
                 lcSql = lcSql + ", exportable.fdc_firm_number, exportable.fdc_ref_number";
                 lcSql = lcSql + ", exportable.fdc_last_name, exportable.fdc_first_name";
-                lcSql = lcSql + ", exportable.fdc_middle_name";
+                lcSql = lcSql + ", exportable.fdc_middle_name, exportable.fdc_company_name, exportable.fdc_account_number";
                 lcSql = lcSql + ", exportable.fdc_date_sent";
                 // Amounts are summed across the rows grouped at line 588 and written with two
                 // decimals.
-                lcSql = lcSql + ", decimal(sum(exportable.fdc_balance),10,2) as fdc_balance";
-                lcSql = lcSql + ", decimal(sum(exportable.fdc_interest),10,2) as fdc_interest";
-                lcSql = lcSql + ", decimal(sum(exportable.fdc_other),10,2) as fdc_other";
-                lcSql = lcSql + ", decimal(sum(exportable.fdc_orig_balance),10,2) as fdc_orig_balance";
+                lcSql = lcSql + ", round(sum(exportable.fdc_balance),2) as fdc_balance";
+                lcSql = lcSql + ", round(sum(exportable.fdc_interest),2) as fdc_interest";
+                lcSql = lcSql + ", round(sum(exportable.fdc_other),2) as fdc_other";
+                lcSql = lcSql + ", round(sum(exportable.fdc_orig_balance),2) as fdc_orig_balance";
                 lcSql = lcSql + ", count(exportable.fdc_ssn_or_alternativessn) as fdc_ssn_or_alt,"
                     + "min(exportable.fdc_ssn_or_alternativessn) as fdc_ssn_or_alternativessn";
                 if (tnUccConfirm == 1)
@@ -627,7 +625,7 @@ namespace Intellect
                 lcSql = lcSql + ", EXPORTABLE_FDC.fdc_ssn_or_alternativessn";
                 lcSql = lcSql + " from EXPORTABLE_FDC";
                 lcSql = lcSql + " where fdc_ssn_or_alternativessn <> ''"
-                    + " and fdc_firm_number not in ('001740481','002244489','001243975','002150718') ) as exportable"
+                    + " and fdc_firm_number not in ('001740481','002244489','001243975','002150718') ) exportable"
                     + ", CLIENT, client_address1,client_modcodes CMC "
                     + lcFileTypeCondition;
                 lcSql = lcSql + " where exportable.fdc_client_uid = CLIENT.client_uid "
@@ -647,7 +645,7 @@ namespace Intellect
                 lcSql = lcSql + ", exportable.fdc_last_name";
                 lcSql = lcSql + ", exportable.fdc_first_name";
                 lcSql = lcSql + ", exportable.fdc_middle_name";
-                lcSql = lcSql + ", exportable.fdc_company_name";
+                lcSql = lcSql + ", exportable.fdc_company_name, exportable.fdc_account_number";
                 lcSql = lcSql + ", exportable.fdc_date_sent";
                 if (tnUccConfirm == 1)
                 {
