@@ -110,7 +110,7 @@ namespace Oracle.ManagedDataAccess.Client
 
         private static bool IsMark(List<string> t, int i) => i + 2 < t.Count && t[i] == "(" && t[i + 1] == "+" && t[i + 2] == ")";
 
-        private static string Is(List<string> t, int i) => i >= 0 && i < t.Count ? t[i].ToLowerInvariant() : "";
+        private static string Lower(List<string> t, int i) => i >= 0 && i < t.Count ? t[i].ToLowerInvariant() : "";
 
         // Oracle's outer-join mark: the conditions on t.column(+) of one query block leave its WHERE
         // clause and join that table with "left join ... on" after the rest of its FROM list.
@@ -129,12 +129,12 @@ namespace Oracle.ManagedDataAccess.Client
             int level = depth[mark];
             string table = t[mark - 1].Split('.')[0].ToLowerInvariant();
             int where = mark, from, end = mark;
-            while (where >= 0 && depth[where] >= level && !(depth[where] == level && Is(t, where) == "where"))
+            while (where >= 0 && depth[where] >= level && !(depth[where] == level && Lower(t, where) == "where"))
             {
                 where--;
             }
             from = where;
-            while (from >= 0 && !(depth[from] == level && Is(t, from) == "from"))
+            while (from >= 0 && !(depth[from] == level && Lower(t, from) == "from"))
             {
                 from--;
             }
@@ -146,7 +146,7 @@ namespace Oracle.ManagedDataAccess.Client
             for (int start = where + 1, stop; start < end; start = stop + 1)
             {
                 stop = start;
-                while (stop < end && !(depth[stop] == level && ClauseEnds.Contains(Is(t, stop))))
+                while (stop < end && !(depth[stop] == level && ClauseEnds.Contains(Lower(t, stop))))
                 {
                     stop++;
                 }
@@ -161,7 +161,7 @@ namespace Oracle.ManagedDataAccess.Client
                         t[i] = "";
                     }
                 }
-                if (stop < end && Is(t, stop) != "and")
+                if (stop < end && Lower(t, stop) != "and")
                 {
                     break;
                 }
