@@ -44,5 +44,15 @@ insert into tcclientbankexport (firm_seqn, stname, bankname_c17a, soldtobankacct
             Assert.Null(new Intellectfilexport().Clientbankcreation(database.Output, "bank.csv", session, out list, "SBI", "Y"));
             Assert.Equal(session.gscClosewindow, session.gcErrormessage);
         }
+
+        [Fact]
+        public void AFailedStatementReturnsNull()
+        {
+            using Database database = new Database("drop table tcclientbankexport;");
+            Ldcommon.ldclasslibrary session = database.Session();
+            Assert.Null(new Intellectfilexport().Clientbankcreation(database.Output, "bank.csv", session, out DataTable list, "", "Y"));
+            Assert.Null(list);
+            Assert.Contains("no such table: tcclientbankexport", session.gcErrormessage);
+        }
     }
 }
