@@ -24,7 +24,7 @@ insert into tcclientbankexport (firm_seqn, stname, bankname_c17a, soldtobankacct
             string[][] files = Database.Files(list, session.gscLdappfilenamexml);
             Assert.Equal(new[] { session.gscclientbankheader, "CITIBANK,101-5002,Mehta S", "CITIBANK,101-5001,Rao K" }, files[0]);
             Assert.Equal(new[] { session.gscclientbankheader, "HDFC,101-7001,Iyer P" }, files[1]);
-            Assert.Equal(2, files.Length);
+            Assert.Equal(2, list.Rows.Count);
 
             session = database.Session();
             new Intellectfilexport().Clientbankcreation(database.Output, "bank.csv", session, out list, "", "N");

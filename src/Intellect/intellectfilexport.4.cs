@@ -78,7 +78,7 @@ namespace Intellect
                 lcSubroutinename = "select '' " + loLdcommon.gscLdappfilenamexml;
                 lcSubroutinename += ", 0 ";
                 lcSubroutinename += loLdcommon.gscLdappstatus;
-                lcSubroutinename += " from dual";
+                lcSubroutinename += " from dual where 1=0";
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSubroutinename, loLdcommon.gcConn);
                 // This fill supplies only the schema of tblFilename; the rows for the files are
                 // added below.
