@@ -7,8 +7,7 @@ namespace Intellect.Tests
     public class ClientexportTests
     {
         // C1 has an FDC entry in firms 101 and 202 and an FDNC entry with the top response code;
-        // C3 is closed (option flag 'c'). Account ACC-2 of R0002 is already in file_control. The final
-        // select joins each row with every modcode of its client: one line for each CLIENT_UID_E.
+        // C3 is closed (option flag 'c'). Account ACC-2 of R0002 is already in file_control.
         private const string Rows = @"
 insert into client values (1, 'C1', 'ACME LTD', 's', 0, 5, '2026-01-10', '0012'), (3, 'C3', 'CLOSED CO', 'c', 0, 5, '2026-01-10', '0012');
 insert into client_address1 values (1, '1 MAIN ST', '2026-12-01'), (3, '3 HILL RD', '2026-12-01');
@@ -25,9 +24,9 @@ insert into action values (100, 10, 'DC', '2026-12-03', '2026-12-03'), (110, 11,
 insert into account values (100, 'ACC-1', 100.5, 10, 0), (110, 'ACC-2', 200, 0, 5), (120, 'ACC-3', 50, 0, 0), (130, 'ACC-9', 1, 0, 0);
 insert into file_control values ('R0003', 101, '2026-12-04', 'ZZ', 'OLD-ACC'), ('R0002', 202, '2026-12-06', 'AA', 'ACC-2');";
 
-        private const string Smith = "101R0001SMITHJOHNQN2026-12-030000100.50000000110.5C1COLLECTE";
-        private const string Das = "202R0002DASRITAKN2026-12-06000000002000000000205C1COLLECTE";
-        private const string SmithLonger = "101R0001SMITH2026-12-03NYACC-1JOHNQACMEACME LTDACC-10110510051001005100COLLECTAA";
+        private const string Smith = "101R0001SMITHJOHNQN2026-12-030000100.50000000110.5C1COLLECTE2";
+        private const string Das = "202R0002DASRITAKN2026-12-06000000200000000000205C1COLLECTE2";
+        private const string SmithLonger = "101R0001SMITH2026-12-03NYACC-1JOHNQACMEACME LTDACC-1011050100501000000100501000000COLLECTAA";
 
         private static string[][] Export(string rows, out string message, int entireClients = 1, int ignoreInternet = 0, int ignoreFirmnumber = 1,
             int timeSelection = 0, string criteria = "", string format = "original_format", int uccConfirm = 0, string branchCode = "")
@@ -44,36 +43,36 @@ insert into file_control values ('R0003', 101, '2026-12-04', 'ZZ', 'OLD-ACC'), (
         public void WritesOneFilePerFirmInTheOriginalLayout()
         {
             string[][] files = Export(Rows, out string message);
-            Assert.Equal("All FILE Processing successfully completed. Number of rows exported: 4", message);
-            Assert.Equal(new[] { "?", Smith + 1, Smith + 2 }, files[0]);
-            Assert.Equal(new[] { "?", Das + 1, Das + 2 }, files[1]);
+            Assert.Equal("All FILE Processing successfully completed. Number of rows exported: 2", message);
+            Assert.Equal(new[] { "?", Smith }, files[0]);
+            Assert.Equal(new[] { "?", Das }, files[1]);
             Assert.Equal(2, files.Length);
         }
 
         [Fact]
         public void VersionControlLeavesOutAccountsAlreadyInTheFileControl()
         {
-            Assert.Equal(new[] { "xuaiy45g9245y984ryn", SmithLonger, SmithLonger }, Assert.Single(Export(Rows, out _, format: "intellect_versioncontrol")));
+            Assert.Equal(new[] { "xuaiy45g9245y984ryn", SmithLonger }, Assert.Single(Export(Rows, out _, format: "intellect_versioncontrol")));
         }
 
         [Fact]
         public void OtherFormatsWriteTheLongerLayout()
         {
             string[][] files = Export(Rows, out _, format: "other");
-            Assert.Equal(new[] { "xuaiy45g9245y984ryn", SmithLonger, SmithLonger }, files[0]);
-            Assert.Equal("202R0002DAS2026-12-06NYACC-2RITAKACMEACME LTDACC-202052000520005COLLECTAA", files[1][1]);
+            Assert.Equal(new[] { "xuaiy45g9245y984ryn", SmithLonger }, files[0]);
+            Assert.Equal("202R0002DAS2026-12-06NYACC-2RITAKACMEACME LTDACC-20205002000000050020000000500COLLECTAA", files[1][1]);
         }
 
         [Fact]
         public void TheFirmNumberRestrictsTheRows()
         {
-            Assert.Equal(new[] { "?", Smith + 1, Smith + 2 }, Assert.Single(Export(Rows, out _, ignoreFirmnumber: 0)));
+            Assert.Equal(new[] { "?", Smith }, Assert.Single(Export(Rows, out _, ignoreFirmnumber: 0)));
         }
 
         [Fact]
         public void FiltersKeepOnlyTheMatchingRows()
         {
-            Assert.Equal(new[] { "?", Smith + 1, Smith + 2 }, Assert.Single(Export(Rows, out _, timeSelection: 1, criteria: "time_sent")));
+            Assert.Equal(new[] { "?", Smith }, Assert.Single(Export(Rows, out _, timeSelection: 1, criteria: "time_sent")));
             Assert.Equal(2, Export(Rows, out _, uccConfirm: 1, branchCode: "12").Length);
             Assert.Null(Export(Rows, out string message, uccConfirm: 1, branchCode: "99"));
             Assert.Equal("No record found.", message);

@@ -576,12 +576,12 @@ namespace Intellect
                 lcSql = lcSql + ", exportable.fdc_last_name, exportable.fdc_first_name";
                 lcSql = lcSql + ", exportable.fdc_middle_name, exportable.fdc_company_name, exportable.fdc_account_number";
                 lcSql = lcSql + ", exportable.fdc_date_sent";
-                // Amounts are summed across the rows grouped at line 588 and written with two
+                // Amounts are summed across the rows grouped below and written with two
                 // decimals.
-                lcSql = lcSql + ", round(sum(exportable.fdc_balance),2) as fdc_balance";
-                lcSql = lcSql + ", round(sum(exportable.fdc_interest),2) as fdc_interest";
-                lcSql = lcSql + ", round(sum(exportable.fdc_other),2) as fdc_other";
-                lcSql = lcSql + ", round(sum(exportable.fdc_orig_balance),2) as fdc_orig_balance";
+                lcSql = lcSql + ", to_char(sum(exportable.fdc_balance),'FM99999990.00') as fdc_balance";
+                lcSql = lcSql + ", to_char(sum(exportable.fdc_interest),'FM99999990.00') as fdc_interest";
+                lcSql = lcSql + ", to_char(sum(exportable.fdc_other),'FM99999990.00') as fdc_other";
+                lcSql = lcSql + ", to_char(sum(exportable.fdc_orig_balance),'FM99999990.00') as fdc_orig_balance";
                 lcSql = lcSql + ", count(exportable.fdc_ssn_or_alternativessn) as fdc_ssn_or_alt,"
                     + "min(exportable.fdc_ssn_or_alternativessn) as fdc_ssn_or_alternativessn";
                 if (tnUccConfirm == 1)
@@ -629,7 +629,7 @@ namespace Intellect
                     + ", CLIENT, client_address1,client_modcodes CMC "
                     + lcFileTypeCondition;
                 lcSql = lcSql + " where exportable.fdc_client_uid = CLIENT.client_uid "
-                    + " and exportable.fdc_client_uid = client_address1.client_uid and CMC.client_uid = CLIENT.client_uid";
+                    + " and exportable.fdc_client_uid = client_address1.client_uid and CMC.client_uid = CLIENT.client_uid and CMC.description = exportable.fdc_modcode_desc";
                 // The branch, client, internet-client, size and date filters apply last, to the
                 // joined result.
                 lcSql = lcSql + lcBranchCondition;

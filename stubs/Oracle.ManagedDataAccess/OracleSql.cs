@@ -62,6 +62,9 @@ namespace Oracle.ManagedDataAccess.Client
             connection.CreateFunction("trunc", (object value) => value is string text
                 ? DateTime.Parse(text, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd")
                 : value is double number ? Math.Truncate(number) : value);
+            // A number mask such as 'FM99999990.00' gives as many decimals as the mask has after its point.
+            connection.CreateFunction("to_char", (double? number, string mask) => number == null ? null
+                : number.Value.ToString("F" + (mask.Contains('.') ? mask.Length - mask.IndexOf('.') - 1 : 0), CultureInfo.InvariantCulture));
             // Oracle cuts a number column as its text, and reads the piece back as a number where it is compared with one.
             connection.CreateFunction("substr", (object value, long start, long length) =>
             {
