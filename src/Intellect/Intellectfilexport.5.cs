@@ -75,7 +75,7 @@ namespace Intellect
                 sqlcmd = "Select BO_NO_DEM,OI_NO_DEM,SO_NO_DEM,CL_NO_DEM,FC_NO_DEM,";
                 sqlcmd = sqlcmd + " FM_I_BRNO,FM_I_DPID,FM_OLD_ACNO,FM_DEM_CHK,FM_NAME1,FM_NAME2,FM_PHDCODE,";
                 sqlcmd = sqlcmd + " FM_TPHONE,FM_POA_VR, FM_POA_BC,FM_PENNO,";
-                sqlcmd = sqlcmd + " '' lcbuyFilePath, 0 lcbrokerid From Firmmast A";
+                sqlcmd = sqlcmd + " '' lcbuyFilePath, 0 lcbrokerid From Firmmast A where 1=0";
                 loLdcommon.moDataadapter = new Oracle.ManagedDataAccess.Client.OracleDataAdapter(sqlcmd, loLdcommon.gcConn);
                 loLdcommon.moDataadapter.Fill(tblFilename);
                 string lcWhrcond = string.IsNullOrEmpty(tcFirmfilter) ? " where Bo_NO_cnf=:firmno and bo_status in(1,2)" : " where " + tcFirmfilter.Replace("''", " '") + " bo_status in(1,2)";
@@ -101,7 +101,7 @@ namespace Intellect
                 sqlcmd = sqlcmd + " YBS_CODE BANKSHORT ,YACCBRK YCLIENTBRKRAGE,YUCC UCCCODE ";
                 sqlcmd = sqlcmd + " FROM FMNIOR ";
                 sqlcmd = sqlcmd + lcWhrcond;
-                sqlcmd = sqlcmd + " and YFINYEAR=:finyear and YFIRMNO=:firmno";
+                sqlcmd = sqlcmd + " and YFINYEAR=:finyear and YFIRMNO=:firmno order by BROKERCODE, BROKERNAME";
                 loLdcommon.moDataadapter = new Oracle.ManagedDataAccess.Client.OracleDataAdapter(sqlcmd, loLdcommon.gcConn);
                 loLdcommon.moDataadapter.SelectCommand.BindByName = true;
                 loLdcommon.moDataadapter.SelectCommand.Parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("finyear", loLdcommon.gcFinancialyear));
@@ -124,7 +124,7 @@ namespace Intellect
                 string lcPrevBrokername = Convert.ToString(loDatatable.Rows[0]["brokername"]);
                 string lcPath = lcFilepath + "\\" + (Convert.ToString(loDatatable.Rows[0]["brokercode"])).Trim() + "_" + lcPrevBrokername + "_" + tcFilename;
                 loStreamwriter = new StreamWriter(lcPath);
-                if (lcPrevBrokername.Substring(0, 2) == " ")
+                if (lcPrevBrokername.StartsWith(" "))
                 {
                     if (tcVersioncontrol.Trim() == "CDSL")
                         loStreamwriter.WriteLine("Invalid member");
@@ -156,7 +156,7 @@ namespace Intellect
                         lcPrevBrokername = Convert.ToString(loDatatable.Rows[i]["brokername"]);
                         lcPath = lcFilepath + "\\" + (Convert.ToString(loDatatable.Rows[i]["brokercode"])).Trim() + "_" + lcPrevBrokername + "_" + tcFilename;
                         loStreamwriter = new StreamWriter(lcPath);
-                        if (lcPrevBrokername.Substring(0, 2) == " ")
+                        if (lcPrevBrokername.StartsWith(" "))
                         {
                             if (tcVersioncontrol.Trim() == "CDSL")
                                 loStreamwriter.WriteLine("Invalid member");
@@ -182,9 +182,9 @@ namespace Intellect
                     {
                         case "CDSL":
                             {
-                                if (lcPrevBrokername.Substring(0, 2) != " ")
+                                if (!lcPrevBrokername.StartsWith(" "))
                                 {
-                                    loStreamwriter.WriteLine(Convert.ToString(loDatatable.Rows[i]["brokercode"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["brokername"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["clientid"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["oldclientid"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["pan"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["accountname"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["accountname"]).Trim());
+                                    loStreamwriter.WriteLine(string.Join("\t", Array.ConvertAll(loDatatable.Rows[i].ItemArray, loItem => Convert.ToString(loItem).Trim())));
                                 }
                                 else
                                     loStreamwriter.WriteLine(Convert.ToString(loDatatable.Rows[i]["brokercode"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["brokername"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["clientid"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["oldclientid"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["pan"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["accountnameboid"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["accountname"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["accountname"]).Trim());
@@ -192,9 +192,9 @@ namespace Intellect
                             }
                         case "NSDL":
                             {
-                                if (lcPrevBrokername.Substring(0, 2) != " ")
+                                if (!lcPrevBrokername.StartsWith(" "))
                                 {
-                                    loStreamwriter.WriteLine(Convert.ToString(loDatatable.Rows[i]["brokercode"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["clientid"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["brokername"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["oldclientid"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["pan"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["accountname"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["accountname"]).Trim());
+                                    loStreamwriter.WriteLine(string.Join("\t", Array.ConvertAll(loDatatable.Rows[i].ItemArray, loItem => Convert.ToString(loItem).Trim())));
                                 }
                                 else
                                     loStreamwriter.WriteLine(Convert.ToString(loDatatable.Rows[i]["brokercode"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["clientid"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["brokername"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["oldclientid"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["pan"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["accountnameboid"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["accountname"]).Trim() + "\t" + Convert.ToString(loDatatable.Rows[i]["accountname"]).Trim());
