@@ -69,11 +69,11 @@ namespace Intellect {
 
 
 				lcSql += "select a.keyfld,a.keyflagvalue,'' Filename,0 RowCount from cbsSetup a  where  a.cmContactkeyfld='IN'";
-				lcSql += " and rtrim(a.setupkeyfld)='3'";
+				lcSql += " and rtrim(a.setupkeyfld)='3' and 1=0";
 				lcSql += " order by a.keyfld";
 				loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
-				// Reads the setup rows into tblFilename first so the table gets its schema from
-				// this query before any file rows are added to it.
+				// Reads no row into tblFilename: the table only gets its schema from this query
+				// before the file rows are added to it.
 				loLdcommon.moDataadapter.Fill(tblFilename);
 
 				lcSql = string.Empty;
@@ -113,6 +113,7 @@ namespace Intellect {
 				lcSql += " on Accusers.Authoriseduser = msttransactionmain.lastuserid";
 				lcSql += " WHERE lap_mst_bill_tax.MOC is not null and nvl(Lap_Mst_Bill_Subhead.BILL_SUBHEAD_CODE,'N') not in('INT') and mstchqcardtrn.Bankchequedate ";
 				lcSql += " Between trunc(to_date(:trandate,'mm/dd/yyyy')) And trunc(to_date(:trandate,'mm/dd/yyyy')) And Mstfirm.FirmKeyfld=:firmnumber";
+				lcSql += " order by msttransactionmain.Referencenumber";
 				loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
 				loLdcommon.moDataadapter.SelectCommand.BindByName = true;
 				loLdcommon.moDataadapter.SelectCommand.Parameters.Add(new OracleParameter("firmnumber", loLdcommon.gcFirmnumber));
@@ -141,10 +142,10 @@ namespace Intellect {
 				}
 
 				string lcFilename1 = Convert.ToString(ldtDatacheck.Rows[0]["ReferenceNumber"]);
-				// The reference number becomes a subfolder under the export path. Only the base
-				// path is created above, so that subfolder must already exist or StreamWriter
-				// throws and the catch block handles it.
+				// The reference number becomes a subfolder under the export path, created before
+				// its file is written.
 				string lcFilenames = lcFilepath + "\\" + Convert.ToString(ldtDatacheck.Rows[0]["ReferenceNumber"]).Trim() + "\\" + tcFilename;
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lcFilenames)));
 				loStreamwriter = new StreamWriter(lcFilenames);
 
 				DataRow loRow = tblFilename.NewRow();
@@ -155,11 +156,8 @@ namespace Intellect {
 				tblFilename.Rows.Add(loRow);
 
 				for (int i = 0; i <= ldtDatacheck.Rows.Count - 1; i++) {
-					// A new file starts whenever ReferenceNumber differs from the previous row, so
-					// rows for one reference only land in one file when they come back next to
-					// each other. If the same reference reappears later, its path is opened again
-					// with a new StreamWriter, which overwrites the earlier file and adds a second
-					// entry to tblFilename.
+					// A new file starts whenever ReferenceNumber differs from the previous row; the
+					// query orders by it, so each reference's rows land in one file.
 					if (lcFilename1 != Convert.ToString(ldtDatacheck.Rows[i]["ReferenceNumber"])) {
 
 						if (loStreamwriter != null) {
@@ -168,6 +166,7 @@ namespace Intellect {
 
 						lcFilename1 = Convert.ToString(ldtDatacheck.Rows[i]["ReferenceNumber"]);
 						lcFilenames = lcFilepath + "\\" + Convert.ToString(ldtDatacheck.Rows[i]["ReferenceNumber"]).Trim() + "\\" + tcFilename;
+						Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lcFilenames)));
 						loStreamwriter = new StreamWriter(lcFilenames);
 
 						loRow = tblFilename.NewRow();
@@ -236,7 +235,7 @@ namespace Intellect {
 				// Runs even after the early returns inside the try, so gcConn and moDataadapter
 				// are always disposed and nulled here. The two checks before the try return
 				// without reaching this block, leaving them in place.
-				loLdcommon.moDataadapter.Dispose();
+				loLdcommon.moDataadapter?.Dispose();
 				loLdcommon.moDataadapter = null;
 				loLdcommon.gcConn.Dispose();
 				loLdcommon.gcConn = null;
