@@ -53,6 +53,9 @@ insert into file_control values ('R0003', 101, '2026-12-04', 'ZZ', 'OLD-ACC'), (
         public void VersionControlLeavesOutAccountsAlreadyInTheFileControl()
         {
             Assert.Equal(new[] { "xuaiy45g9245y984ryn", SmithLonger }, Assert.Single(Export(Rows, out _, format: "intellect_versioncontrol")));
+            // An account with no file_control record at all is new, and exported.
+            Assert.Equal(new[] { "xuaiy45g9245y984ryn", SmithLonger },
+                Assert.Single(Export(Rows + "delete from file_control where ref_number = 'R0003';", out _, format: "intellect_versioncontrol")));
         }
 
         [Fact]

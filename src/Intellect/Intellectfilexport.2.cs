@@ -289,7 +289,7 @@ namespace Intellect
                         + " and file_control.open_date(+) = trunc(action.date_sent) "
                         + " and file_control.response_code(+) = client_modcodes.response_code "
                         + " and account.account_number is not null "
-                        + " and nvl(file_control.account_number,'') <> trim(account.account_number) ";
+                        + " and nvl(file_control.account_number,'§§§§§§§§§#§§@§§§§§@#§#§') <> trim(account.account_number) ";
                 }
                 // When the export criterion is time_created_mfdc, these filters are skipped here.
                 // The date range is applied through lcFilter at line 82 instead.
@@ -380,7 +380,7 @@ namespace Intellect
                         + " and file_control.firm_number(+) = entry.firm_number "
                         + " and file_control.open_date(+) = trunc(action.date_sent) "
                         + " and file_control.response_code(+) = client_modcodes.response_code "
-                        + " and file_control.account_number  is not null "
+                        + " and account.account_number is not null "
                         + " and nvl(file_control.account_number,'§§§§§§§§§#§§@§§§§§@#§#§') <> trim(account.account_number) ";
                 }
                 // Mirrors the block at line 261 for the FDNC rows. The date tested is
@@ -655,7 +655,7 @@ namespace Intellect
                 lcSql = lcSql + ", cmc.CLIENT_UID_E";
                 // This ordering is what makes the per-firm file switching at line 656 correct.
                 lcSql = lcSql + " order by exportable.fdc_firm_number, exportable.fdc_ref_number";
-                OracleCommand loCommand = new OracleCommand(lcSql, loLdcommon.gcConn);
+                using OracleCommand loCommand = new OracleCommand(lcSql, loLdcommon.gcConn);
                 // BindByName lets the repeated :firm_filter placeholder bind to one parameter.
                 // Without it, ODP.NET binds by position and expects one value per occurrence.
                 loCommand.BindByName = true;
@@ -694,6 +694,7 @@ namespace Intellect
                 // Each firm gets the path folder\firm_number\file name, so every firm's rows land
                 // in their own subfolder with the same file name.
                 String lcFullFilepath = lcFolder + @"\" + Convert.ToString(loTable.Rows[0]["fdc_firm_number"]) + @"\" + tcFilename;
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lcFullFilepath)));
                 moStreamwriter = new StreamWriter(lcFullFilepath);
 
                 if (tcVersioncontrol.Trim() == "original_format")
@@ -727,6 +728,7 @@ namespace Intellect
                         }
                         lcFirmnumber = Convert.ToString(loTable.Rows[lnCount]["fdc_firm_number"]);
                         lcFullFilepath = lcFolder + @"\" + Convert.ToString(loTable.Rows[lnCount]["fdc_firm_number"]) + @"\" + tcFilename;
+                        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lcFullFilepath)));
                         moStreamwriter = new StreamWriter(lcFullFilepath);
                         if (tcVersioncontrol.Trim() == "original_format")
                         {

@@ -35,7 +35,7 @@ namespace Oracle.ManagedDataAccess.Client
         public OracleParameter Add(string parameterName, OracleDbType type) => Add(new OracleParameter(parameterName, null));
     }
 
-    public sealed class OracleCommand
+    public sealed class OracleCommand : IDisposable
     {
         public OracleCommand(string commandText, OracleConnection connection)
         {
@@ -65,6 +65,10 @@ namespace Oracle.ManagedDataAccess.Client
                 command.Parameters.AddWithValue(BindByName ? ":" + Parameters[i].ParameterName : ":p" + i, Parameters[i].Value ?? DBNull.Value);
             }
             return command;
+        }
+
+        public void Dispose()
+        {
         }
     }
 }
