@@ -131,9 +131,9 @@ namespace Intellect
                 }
 
                 string lcLastprogram = Convert.ToString(ltExport.Rows[0]["BankName_c104"]);
-                // The file name is the trimmed bank name, an underscore, then tcFilename. Two bank
-                // names that differ only in trailing spaces still start separate files, because
-                // the change test compares untrimmed names, yet both map to the same path.
+                // The file name is the trimmed bank name, an underscore, then tcFilename. The change
+                // test below compares trimmed names too, so names that differ only in trailing
+                // spaces share one file.
                 string lcFullpath = lcPathreport + loLdcommon.gscLdstringslash + Convert.ToString(ltExport.Rows[0]["BankName_c104"]).Trim() + loLdcommon.gscLdstringunderscore + tcFilename;
                 loFilewrite = new StreamWriter(lcFullpath);
                 if (tcVersioncontrol.Trim() == "Y")
@@ -156,7 +156,7 @@ namespace Intellect
                 // duplicate entry to tblFilename.
                 for (int i = 0; i <= ltExport.Rows.Count - 1; i++)
                 {
-                    if (lcLastprogram != Convert.ToString(ltExport.Rows[i]["BankName_c104"]))
+                    if (lcLastprogram.Trim() != Convert.ToString(ltExport.Rows[i]["BankName_c104"]).Trim())
                     {
                         if (loFilewrite != null) loFilewrite.Close();
                         lcLastprogram = Convert.ToString(ltExport.Rows[i]["BankName_c104"]);
