@@ -206,7 +206,7 @@ namespace Intellect
                 int liLinenoStart = 0;
                 if (System.Text.RegularExpressions.Regex.IsMatch(exp.StackTrace, BasicFunctions.EncodeString("LLEADFB0A43E81F2AC1A645D2030F51A4EE4196F72EC69426283709EC223F0AF01")) == true && System.Text.RegularExpressions.Regex.Match(exp.StackTrace, BasicFunctions.EncodeString("LLEADFB0A43E81F2AC1A645D2030F51A4EE4196F72EC69426283709EC223F0AF01")).Index > 0)
                 {
-                    liLinenoStart = Convert.ToInt32(exp.StackTrace.Substring(exp.StackTrace.IndexOf(BasicFunctions.EncodeString("O636D68F3EE3570255738CACBD05E942FD9FDE671BC362A2A10EC940302FF613"), 0) + 6));
+                    liLinenoStart = Convert.ToInt32(exp.StackTrace.Substring(exp.StackTrace.IndexOf(BasicFunctions.EncodeString("O636D68F3EE3570255738CACBD05E942FD9FDE671BC362A2A10EC940302FF613"), 0) + 6).Split()[0]);
                 }
                 loLdcommon.gcErrormessage = BasicFunctions.EncodeString("OF4C49F04EAAD9B768DA8079D8F153430A163076C4C00673EC184F4C51CB1D400") + exp.Message + Environment.NewLine + BasicFunctions.EncodeString("O1F0239E29BDC0530C2D92288AC1FAB12B0F891675E5A005E9BDBB1EE388BB098") + System.Reflection.MethodBase.GetCurrentMethod().Name + BasicFunctions.EncodeString("ODBB2B03086987668E50D53EFF7BCAB4539FD8FF72A4334A2FCB6869DFE5D0F54") + liLinenoStart.ToString();
                 loLdcommon.WriteToErrorLog(BasicFunctions.EncodeString("O0967423FF3BFD792798045EBFC07EB31D8FCE446E47B9B4ABFDDC8936A8B4938"),

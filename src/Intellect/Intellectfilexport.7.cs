@@ -1665,13 +1665,13 @@ namespace Intellect
             {
                 int lnLineno;
                 // The line number is taken from the stack trace only when the pattern matches past
-                // its start. The text after the marker, offset by 6 characters, is parsed as an
-                // integer, and a failure in that parse would throw out of the catch block itself.
+                // its start. The number after the marker, offset by 6 characters, runs to the
+                // first blank.
                 if (Regex.IsMatch(exc.StackTrace, MessageText.Get(800)) == true)
                 {
                     if (Regex.Match(exc.StackTrace, MessageText.Get(800)).Index > 0)
                     {
-                        lnLineno = Convert.ToInt32(exc.StackTrace.Substring(exc.StackTrace.IndexOf(MessageText.Get(811), 0) + 6));
+                        lnLineno = Convert.ToInt32(exc.StackTrace.Substring(exc.StackTrace.IndexOf(MessageText.Get(811), 0) + 6).Split()[0]);
                     }
                     else
                     {
@@ -1737,7 +1737,7 @@ namespace Intellect
             {
                 // This runs after every return, early or not. It disposes the last adapter and the
                 // shared connection and sets both to null on loLdcommon.
-                loLdcommon.moDataadapter.Dispose();
+                loLdcommon.moDataadapter?.Dispose();
                 loLdcommon.moDataadapter = null;
                 loLdcommon.gcConn.Dispose();
                 loLdcommon.gcConn = null;
