@@ -162,7 +162,7 @@ namespace Intellect
                 lcInternetClientCondition = string.Empty;
 
                 // The firm filter subqueries are built only when a filter is given. They are used
-                // only when tnIgnoreFirmnumber is nonzero (lines 489 and 523).
+                // only when tnIgnoreFirmnumber is nonzero, in EXPORTABLE_FDNC and EXPORTABLE_FDC.
                 if (!(tcFirmfilter.Trim() == string.Empty))
                 {
                     lcFirmFilter = lcFirmFilter + ", ( select count(*)"
@@ -292,7 +292,7 @@ namespace Intellect
                         + " and nvl(file_control.account_number,'§§§§§§§§§#§§@§§§§§@#§#§') <> trim(account.account_number) ";
                 }
                 // When the export criterion is time_created_mfdc, these filters are skipped here.
-                // The date range is applied through lcFilter at line 82 instead.
+                // The date range is applied through lcFilter instead.
                 if (!(tcExportcriteria == "time_created_mfdc"))
                 {
                     lcSql = lcSql + " and trim(action.action_code) = trim('DC')";
@@ -383,7 +383,7 @@ namespace Intellect
                         + " and account.account_number is not null "
                         + " and nvl(file_control.account_number,'§§§§§§§§§#§§@§§§§§@#§#§') <> trim(account.account_number) ";
                 }
-                // Mirrors the block at line 261 for the FDNC rows. The date tested is
+                // Mirrors TEMP_FDC's filter block for the FDNC rows. The date tested is
                 // time_created_mfdnc, or date_sent when that is null.
                 if (!(tcExportcriteria == "time_created_mfdnc"))
                 {
@@ -653,7 +653,7 @@ namespace Intellect
                     lcSql = lcSql + ", client_address1.client_address1 ";
                 }
                 lcSql = lcSql + ", cmc.CLIENT_UID_E";
-                // This ordering is what makes the per-firm file switching at line 656 correct.
+                // This ordering is what makes the per-firm file switching below correct.
                 lcSql = lcSql + " order by exportable.fdc_firm_number, exportable.fdc_ref_number";
                 using OracleCommand loCommand = new OracleCommand(lcSql, loLdcommon.gcConn);
                 // BindByName lets the repeated :firm_filter placeholder bind to one parameter.
@@ -665,7 +665,7 @@ namespace Intellect
                 {
                     loCommand.Parameters.Add("firm_filter", OracleDbType.Varchar2).Value = tcFirmfilter.Trim();
                 }
-                // Matches the test at line 178 that adds :ctcl_branchcode. The value is trimmed
+                // Matches the test above that adds :ctcl_branchcode. The value is trimmed
                 // here, but the test there is not.
                 if (!(tcCtclBranchcode == string.Empty))
                 {
@@ -700,7 +700,7 @@ namespace Intellect
                 if (tcVersioncontrol.Trim() == "original_format")
                 {
                     // The first line of each file is a header that depends on the format. It is
-                    // repeated at line 665 for every new firm file.
+                    // repeated below for every new firm file.
                     moStreamwriter.WriteLine("?");
                 }
                 else
