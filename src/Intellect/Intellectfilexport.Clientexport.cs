@@ -67,7 +67,7 @@ namespace Intellect
 
             // Declared outside the try block so the catch block can close a file left open by a
             // failure partway through.
-            StreamWriter moStreamwriter = null;
+            StreamWriter loStreamwriter = null;
             tblFilename = new DataTable();
             String lcSql = string.Empty;
 
@@ -103,31 +103,17 @@ namespace Intellect
                 string lcFileTypeCondition = string.Empty;
                 string lcClientCondition = string.Empty;
                 string lcFirmFilter = string.Empty;
-                string lcInternetClientCondition = string.Empty;
                 string lcBranchCondition = string.Empty;
                 if (!Directory.Exists(lcFolder))
                 {
                     try
                     {
-                        DirectoryInfo loDirectory = Directory.CreateDirectory(lcFolder);
+                        Directory.CreateDirectory(lcFolder);
                     }
-                    catch (Exception lo_er)
+                    catch (Exception loErr)
                     {
-                        String ErrorLN = String.Empty;
-
-                        // Takes the text after ":line " from the stack trace, but only when the
-                        // match is not at the very start. The result is not used in the message
-                        // below.
-                        if (Regex.IsMatch(lo_er.StackTrace, @":line\s*\d+"))
-                        {
-                            if (Regex.Match(lo_er.StackTrace, @":line\s*\d+").Index > 0)
-                            {
-                                ErrorLN = Convert.ToString(lo_er.StackTrace.Substring(lo_er.StackTrace.IndexOf(":line", 0) + 6));
-                            }
-                        }
-
                         loLdcommon.gcErrormessage = "Error in making the data folder " + lcFolder + " - ";
-                        loLdcommon.WriteToErrorLog("Intellectfilexport_DLL.Intellectfilexport_DLL.Clientexport() - CreateDirectoryError ", lo_er.StackTrace, loLdcommon.gcErrormessage, "", " ", lcSql);
+                        loLdcommon.WriteToErrorLog("Intellectfilexport_DLL.Intellectfilexport_DLL.Clientexport() - CreateDirectoryError ", loErr.StackTrace, loLdcommon.gcErrormessage, "", " ", lcSql);
 
                         if (loLdcommon.gcConn.State == ConnectionState.Open)
                         {
@@ -154,12 +140,11 @@ namespace Intellect
                 // Fills tblFilename with the client list first. The rows for the created files are
                 // appended to the same table later.
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
-                Int32 lnRow = loLdcommon.moDataadapter.Fill(tblFilename);
+                loLdcommon.moDataadapter.Fill(tblFilename);
 
                 lcFileTypeCondition = string.Empty;
                 lcClientCondition = string.Empty;
                 lcFirmFilter = string.Empty;
-                lcInternetClientCondition = string.Empty;
 
                 // The firm filter subqueries are built only when a filter is given. They are used
                 // only when tnIgnoreFirmnumber is nonzero, in EXPORTABLE_FDNC and EXPORTABLE_FDC.
@@ -695,24 +680,24 @@ namespace Intellect
                 // in their own subfolder with the same file name.
                 String lcFullFilepath = lcFolder + @"\" + Convert.ToString(loTable.Rows[0]["fdc_firm_number"]) + @"\" + tcFilename;
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lcFullFilepath)));
-                moStreamwriter = new StreamWriter(lcFullFilepath);
+                loStreamwriter = new StreamWriter(lcFullFilepath);
 
                 if (tcVersioncontrol.Trim() == "original_format")
                 {
                     // The first line of each file is a header that depends on the format. It is
                     // repeated below for every new firm file.
-                    moStreamwriter.WriteLine("?");
+                    loStreamwriter.WriteLine("?");
                 }
                 else
                 {
-                    moStreamwriter.WriteLine("xuaiy45g9245y984ryn");
+                    loStreamwriter.WriteLine("xuaiy45g9245y984ryn");
                 }
 
-                DataRow filenametable = tblFilename.NewRow();
-                filenametable["filecode"] = lcFullFilepath;
+                DataRow loFilerow = tblFilename.NewRow();
+                loFilerow["filecode"] = lcFullFilepath;
                 // Every file created is recorded with fncfilecode 0.
-                filenametable["fncfilecode"] = 0;
-                tblFilename.Rows.Add(filenametable);
+                loFilerow["fncfilecode"] = 0;
+                tblFilename.Rows.Add(loFilerow);
 
                 loTable.TableName = "1";
                 for (Int32 lnCount = 0; lnCount <= loTable.Rows.Count - 1; lnCount++)
@@ -722,33 +707,33 @@ namespace Intellect
                     // order, a firm's file would be reopened and overwritten.
                     if (lcFirmnumber.Trim() != Convert.ToString(loTable.Rows[lnCount]["fdc_firm_number"]).Trim())
                     {
-                        if (!(moStreamwriter is null))
+                        if (!(loStreamwriter is null))
                         {
-                            moStreamwriter.Close();
+                            loStreamwriter.Close();
                         }
                         lcFirmnumber = Convert.ToString(loTable.Rows[lnCount]["fdc_firm_number"]);
                         lcFullFilepath = lcFolder + @"\" + Convert.ToString(loTable.Rows[lnCount]["fdc_firm_number"]) + @"\" + tcFilename;
                         Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lcFullFilepath)));
-                        moStreamwriter = new StreamWriter(lcFullFilepath);
+                        loStreamwriter = new StreamWriter(lcFullFilepath);
                         if (tcVersioncontrol.Trim() == "original_format")
                         {
-                            moStreamwriter.WriteLine("?");
+                            loStreamwriter.WriteLine("?");
                         }
                         else
                         {
-                            moStreamwriter.WriteLine("xuaiy45g9245y984ryn");
+                            loStreamwriter.WriteLine("xuaiy45g9245y984ryn");
                         }
-                        filenametable = tblFilename.NewRow();
-                        filenametable["filecode"] = lcFullFilepath;
-                        filenametable["fncfilecode"] = 0;
-                        tblFilename.Rows.Add(filenametable);
+                        loFilerow = tblFilename.NewRow();
+                        loFilerow["filecode"] = lcFullFilepath;
+                        loFilerow["fncfilecode"] = 0;
+                        tblFilename.Rows.Add(loFilerow);
                     }
 
                     // The original format writes a fixed set of fields and skips the longer record
                     // below.
                     if (tcVersioncontrol == "original_format")
                     {
-                        moStreamwriter.WriteLine(
+                        loStreamwriter.WriteLine(
                             Convert.ToString(loTable.Rows[lnCount]["fdc_firm_number"])
                            + Convert.ToString(loTable.Rows[lnCount]["fdc_ref_number"])
                            + Convert.ToString(loTable.Rows[lnCount]["fdc_last_name"])
@@ -766,7 +751,7 @@ namespace Intellect
                     }
                     // In the other formats, amounts are written with the decimal point removed.
                     // For example, 123.45 becomes 12345. The amounts appear twice on each line.
-                    moStreamwriter.WriteLine(
+                    loStreamwriter.WriteLine(
                          Convert.ToString(loTable.Rows[lnCount]["fdc_firm_number"])
                         + Convert.ToString(loTable.Rows[lnCount]["fdc_ref_number"])
                         + Convert.ToString(loTable.Rows[lnCount]["fdc_last_name"])
@@ -786,9 +771,9 @@ namespace Intellect
                         + Convert.ToString(loTable.Rows[lnCount]["fdc_response_code"]));
                 }
 
-                if (!(moStreamwriter is null))
+                if (!(loStreamwriter is null))
                 {
-                    moStreamwriter.Close();
+                    loStreamwriter.Close();
                 }
                 // The success message carries the total row count across all files.
                 loLdcommon.gcErrormessage = "All FILE Processing successfully completed. Number of rows exported: " + loTable.Rows.Count.ToString();
@@ -796,40 +781,40 @@ namespace Intellect
                 {
                     loLdcommon.gcConn.Close();
                 }
-                moStreamwriter?.Dispose();
-                moStreamwriter = null;
+                loStreamwriter?.Dispose();
+                loStreamwriter = null;
                 lcSql = null;
 
                 return loTable;
             }
-            catch (Exception lo_er)
+            catch (Exception loErr)
             {
 
                 // Any failure inside the try block lands here. It logs the SQL built so far,
                 // closes any open file and returns null.
-                int ErrorLN = 0;
-                if (Regex.IsMatch(lo_er.StackTrace, @":line\s*\d+"))
+                int lnLinenumber = 0;
+                if (Regex.IsMatch(loErr.StackTrace, @":line\s*\d+"))
                 {
-                    if (Regex.Match(lo_er.StackTrace, @":line\s*\d+").Index > 0)
+                    if (Regex.Match(loErr.StackTrace, @":line\s*\d+").Index > 0)
                     {
                         // The line number is read from the text after ":line " in the stack trace.
-                        ErrorLN = Convert.ToInt32(lo_er.StackTrace.Substring(lo_er.StackTrace.IndexOf(":line", 0) + 6).Split()[0]);
+                        lnLinenumber = Convert.ToInt32(loErr.StackTrace.Substring(loErr.StackTrace.IndexOf(":line", 0) + 6).Split()[0]);
                     }
                 }
 
-                loLdcommon.gcErrormessage = "Error: " + lo_er.Message + Environment.NewLine + "LineNo: " + MethodInfo.GetCurrentMethod().Name + " at line number : " + ErrorLN.ToString();
-                loLdcommon.WriteToErrorLog("Intellectfilexport_DLL.Intellectfilexport_DLL.Clientexport() ", lo_er.StackTrace, loLdcommon.gcErrormessage, loLdcommon.gcFirmnumber, loLdcommon.gcUserid, lcSql);
+                loLdcommon.gcErrormessage = "Error: " + loErr.Message + Environment.NewLine + "LineNo: " + MethodBase.GetCurrentMethod().Name + " at line number : " + lnLinenumber.ToString();
+                loLdcommon.WriteToErrorLog("Intellectfilexport_DLL.Intellectfilexport_DLL.Clientexport() ", loErr.StackTrace, loLdcommon.gcErrormessage, loLdcommon.gcFirmnumber, loLdcommon.gcUserid, lcSql);
 
                 if (loLdcommon.gcConn.State == ConnectionState.Open)
                 {
                     loLdcommon.gcConn.Close();
                 }
-                if (!(moStreamwriter is null))
+                if (!(loStreamwriter is null))
                 {
-                    moStreamwriter.Close();
+                    loStreamwriter.Close();
                 }
-                moStreamwriter?.Dispose();
-                moStreamwriter = null;
+                loStreamwriter?.Dispose();
+                loStreamwriter = null;
                 return null;
 
             }
