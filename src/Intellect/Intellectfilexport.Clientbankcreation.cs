@@ -39,7 +39,7 @@ namespace Intellect
 
             StreamWriter loFilewrite = null;
             tblFilename = new DataTable();
-            string lcSubroutinename = string.Empty;
+            string lcSql = string.Empty;
             DataTable ltExport = new DataTable();
             try
             {
@@ -65,7 +65,7 @@ namespace Intellect
                     {
                         // If the folder cannot be created, the method stops before any query runs.
                         loLdcommon.gcErrormessage = "Folder is not exist in your computer. To safe the file system automatic create the folder " + lcPathreport + ".";
-                        loLdcommon.WriteToErrorLog(loLdcommon.gscLdsusererrorlog, loErr.StackTrace, loLdcommon.gcErrormessage, "", loLdcommon.gscLduserlog, lcSubroutinename);
+                        loLdcommon.WriteToErrorLog(loLdcommon.gscLdsusererrorlog, loErr.StackTrace, loLdcommon.gcErrormessage, "", loLdcommon.gscLduserlog, lcSql);
                         if (loLdcommon.gcConn.State == System.Data.ConnectionState.Open) loLdcommon.gcConn.Close();
                         tblFilename = null;
                         return null;
@@ -75,11 +75,11 @@ namespace Intellect
                 /*************************************/
                 /******** Export Client Bank *********/
                 /*************************************/
-                lcSubroutinename = "select '' " + loLdcommon.gscLdappfilenamexml;
-                lcSubroutinename += ", 0 ";
-                lcSubroutinename += loLdcommon.gscLdappstatus;
-                lcSubroutinename += " from dual where 1=0";
-                loLdcommon.moDataadapter = new OracleDataAdapter(lcSubroutinename, loLdcommon.gcConn);
+                lcSql = "select '' " + loLdcommon.gscLdappfilenamexml;
+                lcSql += ", 0 ";
+                lcSql += loLdcommon.gscLdappstatus;
+                lcSql += " from dual where 1=0";
+                loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
                 // This fill supplies only the schema of tblFilename; the rows for the files are
                 // added below.
                 loLdcommon.moDataadapter.Fill(tblFilename);
@@ -97,25 +97,25 @@ namespace Intellect
                     // so that a name containing a quote stays inside its literal.
                     lcFirmfilter = " where stname in ('" + tcFirmfilter.Replace("'", "''").Replace(loLdcommon.gscLdstringcomma, loLdcommon.gscLdstringsinglequote + loLdcommon.gscLdstringcomma + loLdcommon.gscLdstringsinglequote) + "') ";
                 }
-                lcSubroutinename = string.Empty;
-                lcSubroutinename = "select tcClientbankexport.bankname_c17a as BankName_c104, ";
-                lcSubroutinename += "firm_seqn || '-' || soldtobankacctnumber as sold_to_party_bank_account_number, ";
-                lcSubroutinename += "soldtobankacctname as contact_person1, ";
-                lcSubroutinename += "soldtobankaccttype as contact_person2, ";
-                lcSubroutinename += "'USD' as currency_code_l3, ";
+                lcSql = string.Empty;
+                lcSql = "select tcClientbankexport.bankname_c17a as BankName_c104, ";
+                lcSql += "firm_seqn || '-' || soldtobankacctnumber as sold_to_party_bank_account_number, ";
+                lcSql += "soldtobankacctname as contact_person1, ";
+                lcSql += "soldtobankaccttype as contact_person2, ";
+                lcSql += "'USD' as currency_code_l3, ";
                 // Oracle treats an empty string as null, so a blank code gives nothing here. Each
                 // code that is present is followed by a pipe, so a row with both codes gives
                 // "swift|aba|".
-                lcSubroutinename += "case when rtrim(soldto_swift_code_l11) is null then '' else rtrim(soldto_swift_code_l11) || '|' end || ";
-                lcSubroutinename += "case when rtrim(soldto_aba_no) is null then '' else rtrim(soldto_aba_no) || '|' end as routing_transit_number, "; //aba
-                lcSubroutinename += "1 as active_c1, ";
-                lcSubroutinename += "cast(notes_c254 as varchar2(1)) as notes_c254, ";
-                lcSubroutinename += "tcClientbankexport.firm_seqn, ";
-                lcSubroutinename += "'NEW' as ldstatus ";
-                lcSubroutinename = lcSubroutinename + " from tcclientbankexport tcClientbankexport " + lcFirmfilter;
-                lcSubroutinename += "order by tcClientbankexport.bankname_c17a, tcClientbankexport.soldtobankacctname";
+                lcSql += "case when rtrim(soldto_swift_code_l11) is null then '' else rtrim(soldto_swift_code_l11) || '|' end || ";
+                lcSql += "case when rtrim(soldto_aba_no) is null then '' else rtrim(soldto_aba_no) || '|' end as routing_transit_number, "; //aba
+                lcSql += "1 as active_c1, ";
+                lcSql += "cast(notes_c254 as varchar2(1)) as notes_c254, ";
+                lcSql += "tcClientbankexport.firm_seqn, ";
+                lcSql += "'NEW' as ldstatus ";
+                lcSql = lcSql + " from tcclientbankexport tcClientbankexport " + lcFirmfilter;
+                lcSql += "order by tcClientbankexport.bankname_c17a, tcClientbankexport.soldtobankacctname";
 
-                loLdcommon.moDataadapter = new OracleDataAdapter(lcSubroutinename, loLdcommon.gcConn);
+                loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
                 loLdcommon.moDataadapter.Fill(ltExport);
                 // With no rows, no file is written and both outputs are null, the same result as a
                 // failure. gcErrormessage is the only way to tell the two apart.
@@ -130,7 +130,7 @@ namespace Intellect
                     return null;
                 }
 
-                string lcLastprogram = Convert.ToString(ltExport.Rows[0]["BankName_c104"]);
+                string lcLastbankname = Convert.ToString(ltExport.Rows[0]["BankName_c104"]);
                 // The file name is the trimmed bank name, an underscore, then tcFilename. The change
                 // test below compares trimmed names too, so names that differ only in trailing
                 // spaces share one file.
@@ -156,10 +156,10 @@ namespace Intellect
                 // duplicate entry to tblFilename.
                 for (int i = 0; i <= ltExport.Rows.Count - 1; i++)
                 {
-                    if (lcLastprogram.Trim() != Convert.ToString(ltExport.Rows[i]["BankName_c104"]).Trim())
+                    if (lcLastbankname.Trim() != Convert.ToString(ltExport.Rows[i]["BankName_c104"]).Trim())
                     {
                         if (loFilewrite != null) loFilewrite.Close();
-                        lcLastprogram = Convert.ToString(ltExport.Rows[i]["BankName_c104"]);
+                        lcLastbankname = Convert.ToString(ltExport.Rows[i]["BankName_c104"]);
                         lcFullpath = lcPathreport + loLdcommon.gscLdstringslash + Convert.ToString(ltExport.Rows[i]["BankName_c104"]).Trim() + loLdcommon.gscLdstringunderscore + tcFilename;
                         loFilewrite = new StreamWriter(lcFullpath);
                         if (tcVersioncontrol.Trim() == "Y")
@@ -206,25 +206,25 @@ namespace Intellect
 
                 loFilewrite?.Dispose();
                 loFilewrite = null;
-                lcSubroutinename = null;
+                lcSql = null;
                 return ltExport;
             }
             catch (Exception loErr)
             {
-                int lnColumnnumber = 0;
+                int lnLinenumber = 0;
                 // A line number is parsed only when the stack trace matches the client bank
-                // pattern past its first character. The +6 skips the line-number marker, and the
-                // number runs to the first blank after it.
+                // pattern past its first character. The number follows the line-number marker and
+                // runs to the first blank after it.
                 if (Regex.IsMatch(loErr.StackTrace, loLdcommon.gscLdpatternclientbank) == true)
                 {
                     if (Regex.Match(loErr.StackTrace, loLdcommon.gscLdpatternclientbank).Index > 0)
                     {
-                        lnColumnnumber = Convert.ToInt32(loErr.StackTrace.Substring(loErr.StackTrace.IndexOf(loLdcommon.gscLdlinenumber, 0) + 6).Split()[0]);
+                        lnLinenumber = Convert.ToInt32(loErr.StackTrace.Substring(loErr.StackTrace.IndexOf(loLdcommon.gscLdlinenumber, 0) + loLdcommon.gscLdlinenumber.Length).Split()[0]);
                     }
                 }
 
-                loLdcommon.gcErrormessage = "Error Error Message " + loErr.Message + Environment.NewLine + "Error occurs at Method " + MethodBase.GetCurrentMethod().Name + "Line Number " + lnColumnnumber.ToString();
-                loLdcommon.WriteToErrorLog(loLdcommon.gscLdsusererrorlog, loErr.StackTrace, loLdcommon.gcErrormessage, loLdcommon.gcFirmnumber, loLdcommon.gcUserid, lcSubroutinename);
+                loLdcommon.gcErrormessage = "Error Error Message " + loErr.Message + Environment.NewLine + "Error occurs at Method " + MethodBase.GetCurrentMethod().Name + "Line Number " + lnLinenumber.ToString();
+                loLdcommon.WriteToErrorLog(loLdcommon.gscLdsusererrorlog, loErr.StackTrace, loLdcommon.gcErrormessage, loLdcommon.gcFirmnumber, loLdcommon.gcUserid, lcSql);
                 if (loLdcommon.gcConn.State == System.Data.ConnectionState.Open) loLdcommon.gcConn.Close();
                 if (loFilewrite != null) loFilewrite.Close();
                 loFilewrite?.Dispose();
