@@ -3,8 +3,6 @@ using System.Data;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Reflection;
-using BLL;
-using System.IO.Compression;
 
 namespace Intellect
 {
@@ -47,21 +45,12 @@ namespace Intellect
                 {
                     try
                     {
-                        DirectoryInfo di = Directory.CreateDirectory(lcFilepath);
+                        Directory.CreateDirectory(lcFilepath);
                     }
-                    catch (Exception crfoldr)
+                    catch (Exception loErr)
                     {
-                        string lcLinenumber = string.Empty;
-                        if (Regex.IsMatch(crfoldr.StackTrace, @"\.cs:\bline\b"))
-                        {
-                            Match mathclt = Regex.Match(crfoldr.StackTrace, @"\.cs:\bline\b");
-                            if (mathclt.Index > 0)
-                            {
-                                lcLinenumber = Convert.ToString(crfoldr.StackTrace.Substring(crfoldr.StackTrace.IndexOf((@":line ").ToString(), 0) + 6));
-                            }
-                        }
                         loLdcommon.gcErrormessage = "Directory not created, Check user is having rights to create folder " + lcFilepath + ".";
-                        loLdcommon.WriteToErrorLog("", crfoldr.StackTrace, loLdcommon.gcErrormessage, "", "", sqlcmd);
+                        loLdcommon.WriteToErrorLog("", loErr.StackTrace, loLdcommon.gcErrormessage, "", "", sqlcmd);
                         if (loLdcommon.gcConn.State == ConnectionState.Open)
                         {
                             loLdcommon.gcConn.Close();
@@ -70,7 +59,7 @@ namespace Intellect
                         return null;
                     }
                 }
-                #region "Peform Calculation"
+                #region "Perform Calculation"
 
                 sqlcmd = "Select BO_NO_DEM,OI_NO_DEM,SO_NO_DEM,CL_NO_DEM,FC_NO_DEM,";
                 sqlcmd = sqlcmd + " FM_I_BRNO,FM_I_DPID,FM_OLD_ACNO,FM_DEM_CHK,FM_NAME1,FM_NAME2,FM_PHDCODE,";
@@ -106,7 +95,7 @@ namespace Intellect
                 loLdcommon.moDataadapter.SelectCommand.BindByName = true;
                 loLdcommon.moDataadapter.SelectCommand.Parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("finyear", loLdcommon.gcFinancialyear));
                 loLdcommon.moDataadapter.SelectCommand.Parameters.Add(new Oracle.ManagedDataAccess.Client.OracleParameter("firmno", loLdcommon.gcFirmnumber));
-                int rows_adp1 = loLdcommon.moDataadapter.Fill(loDatatable);
+                loLdcommon.moDataadapter.Fill(loDatatable);
 
                 if (loDatatable.Rows.Count == 0)
                 {
@@ -126,10 +115,7 @@ namespace Intellect
                 loStreamwriter = new StreamWriter(lcPath);
                 if (lcPrevBrokername.StartsWith(" "))
                 {
-                    if (tcVersioncontrol.Trim() == "CDSL")
-                        loStreamwriter.WriteLine("Invalid member");
-                    else
-                        loStreamwriter.WriteLine("Invalid member");
+                    loStreamwriter.WriteLine("Invalid member");
                 }
                 else
                 {
@@ -158,10 +144,7 @@ namespace Intellect
                         loStreamwriter = new StreamWriter(lcPath);
                         if (lcPrevBrokername.StartsWith(" "))
                         {
-                            if (tcVersioncontrol.Trim() == "CDSL")
-                                loStreamwriter.WriteLine("Invalid member");
-                            else
-                                loStreamwriter.WriteLine("Invalid member");
+                            loStreamwriter.WriteLine("Invalid member");
                         }
                         else
                         {
@@ -222,10 +205,10 @@ namespace Intellect
                 int lnLinenumber = 0;
                 if (Regex.IsMatch(ex.StackTrace, @"\.cs:\bline\b"))
                 {
-                    Match mathclt = Regex.Match(ex.StackTrace, @"\.cs:\bline\b");
-                    if (mathclt.Index > 0)
+                    Match loMatch = Regex.Match(ex.StackTrace, @"\.cs:\bline\b");
+                    if (loMatch.Index > 0)
                     {
-                        lnLinenumber = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf((@":line ").ToString(), 0) + 6).Split()[0]);
+                        lnLinenumber = Convert.ToInt32(ex.StackTrace.Substring(ex.StackTrace.IndexOf(loLdcommon.gscLdlinenumber, 0) + loLdcommon.gscLdlinenumber.Length).Split()[0]);
                     }
                 }
                 loLdcommon.gcErrormessage = "Error Message 331:" + ex.Message + Environment.NewLine + " Method name: " + MethodBase.GetCurrentMethod().Name + " Line Number:" + lnLinenumber.ToString();
