@@ -40,7 +40,6 @@ namespace Intellect {
 			string lcFilepath;
 
 			try {
-				DataTable ldtexceptionTable;
 				// A blank or whitespace-only path falls back to the user's temp folder.
 				if (tcFilepath.Trim() == "") {
 					lcFilepath = Path.GetTempPath();
@@ -50,9 +49,9 @@ namespace Intellect {
 
 				if (!Directory.Exists(lcFilepath)) {
 					try {
-						DirectoryInfo di = Directory.CreateDirectory(lcFilepath);
+						Directory.CreateDirectory(lcFilepath);
 					} catch (Exception loex) {
-						loLdcommon.gcErrormessage = "Error - Interface Path Does Not Found at '" + lcFilepath + "'. Kindly Please Contact The Technical Support Team To Create The 'Interface' Folder in Specified Application Directory To Continue With The Current Operation" + '.';
+						loLdcommon.gcErrormessage = "Error - Interface Path Does Not Found at '" + lcFilepath + "'. Kindly Please Contact The Technical Support Team To Create The 'Interface' Folder in Specified Application Directory To Continue With The Current Operation.";
 						loLdcommon.WriteToErrorLog("Exception-801", loex.StackTrace, loLdcommon.gcErrormessage, "", "Intellect", lcSql);
 
 
@@ -61,8 +60,7 @@ namespace Intellect {
 						}
 
 						tblFilename = null;
-						ldtexceptionTable = null;
-						return ldtexceptionTable;
+						return null;
 					}
 				}
 				lcSql = string.Empty;
@@ -120,7 +118,7 @@ namespace Intellect {
 				loLdcommon.moDataadapter.SelectCommand.Parameters.Add(new OracleParameter("trandate", tdTransactiondate.ToString("MM/dd/yyyy")));
 				ldtDatacheck = new DataTable();
 
-				int lnRowcount = loLdcommon.moDataadapter.Fill(ldtDatacheck);
+				loLdcommon.moDataadapter.Fill(ldtDatacheck);
 				// An empty result is not treated as an exception: both tables are cleared and
 				// disposed, both outputs come back null, and only the message tells this case
 				// apart from a failure.
@@ -136,20 +134,18 @@ namespace Intellect {
 					ldtDatacheck?.Rows?.Clear();
 					ldtDatacheck?.Dispose();
 					ldtDatacheck = null;
-
-					ldtexceptionTable = null;
-					return ldtexceptionTable;
+					return null;
 				}
 
-				string lcFilename1 = Convert.ToString(ldtDatacheck.Rows[0]["ReferenceNumber"]);
+				string lcReferencenumber = Convert.ToString(ldtDatacheck.Rows[0]["ReferenceNumber"]);
 				// The reference number becomes a subfolder under the export path, created before
 				// its file is written.
-				string lcFilenames = lcFilepath + "\\" + Convert.ToString(ldtDatacheck.Rows[0]["ReferenceNumber"]).Trim() + "\\" + tcFilename;
-				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lcFilenames)));
-				loStreamwriter = new StreamWriter(lcFilenames);
+				string lcFullpath = lcFilepath + "\\" + Convert.ToString(ldtDatacheck.Rows[0]["ReferenceNumber"]).Trim() + "\\" + tcFilename;
+				Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lcFullpath)));
+				loStreamwriter = new StreamWriter(lcFullpath);
 
 				DataRow loRow = tblFilename.NewRow();
-				loRow["Filename"] = lcFilenames;
+				loRow["Filename"] = lcFullpath;
 				// RowCount is initialised to 0 and is not updated afterwards; the total row count
 				// goes into gcErrormessage instead.
 				loRow["RowCount"] = 0;
@@ -158,19 +154,19 @@ namespace Intellect {
 				for (int i = 0; i <= ldtDatacheck.Rows.Count - 1; i++) {
 					// A new file starts whenever ReferenceNumber differs from the previous row; the
 					// query orders by it, so each reference's rows land in one file.
-					if (lcFilename1 != Convert.ToString(ldtDatacheck.Rows[i]["ReferenceNumber"])) {
+					if (lcReferencenumber != Convert.ToString(ldtDatacheck.Rows[i]["ReferenceNumber"])) {
 
 						if (loStreamwriter != null) {
 							loStreamwriter.Close();
 						}
 
-						lcFilename1 = Convert.ToString(ldtDatacheck.Rows[i]["ReferenceNumber"]);
-						lcFilenames = lcFilepath + "\\" + Convert.ToString(ldtDatacheck.Rows[i]["ReferenceNumber"]).Trim() + "\\" + tcFilename;
-						Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lcFilenames)));
-						loStreamwriter = new StreamWriter(lcFilenames);
+						lcReferencenumber = Convert.ToString(ldtDatacheck.Rows[i]["ReferenceNumber"]);
+						lcFullpath = lcFilepath + "\\" + Convert.ToString(ldtDatacheck.Rows[i]["ReferenceNumber"]).Trim() + "\\" + tcFilename;
+						Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(lcFullpath)));
+						loStreamwriter = new StreamWriter(lcFullpath);
 
 						loRow = tblFilename.NewRow();
-						loRow["Filename"] = lcFilenames;
+						loRow["Filename"] = lcFullpath;
 						loRow["RowCount"] = 0;
 						tblFilename.Rows.Add(loRow);
 					}
@@ -202,8 +198,7 @@ namespace Intellect {
 				loStreamwriter?.Dispose();
 				loStreamwriter = null;
 				lcSql = null;
-				ldtexceptionTable = ldtDatacheck;
-				return ldtexceptionTable;
+				return ldtDatacheck;
 			} catch (Exception loexception) {
 				int lnlinenumber = 0;
 				// Takes the line number from the first ":line N" in the stack trace. It stays 0
@@ -228,9 +223,7 @@ namespace Intellect {
 				loStreamwriter?.Dispose();
 				loStreamwriter = null;
 				tblFilename = null;
-				DataTable ldtexceptionTable;
-				ldtexceptionTable = null;
-				return ldtexceptionTable;
+				return null;
 			} finally {
 				// Runs even after the early returns inside the try, so gcConn and moDataadapter
 				// are always disposed and nulled here. The two checks before the try return
