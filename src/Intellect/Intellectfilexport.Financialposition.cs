@@ -55,7 +55,7 @@ namespace Intellect
                 {
                     try
                     {
-                        DirectoryInfo di = Directory.CreateDirectory(lcTempfilepath);
+                        Directory.CreateDirectory(lcTempfilepath);
                     }
                     catch (Exception ex)
                     {
@@ -217,7 +217,7 @@ namespace Intellect
                 lcSql = MessageText.Get(54476);
 
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
-                int result = loLdcommon.moDataadapter.Fill(hdtEntertheloginidtoprocess);
+                loLdcommon.moDataadapter.Fill(hdtEntertheloginidtoprocess);
 
                 if (!string.IsNullOrEmpty(Convert.ToString(loResult.Rows[0][MessageText.Get(54638)]).Trim()))
                 {
@@ -241,7 +241,7 @@ namespace Intellect
                 lcSql = lcSql + MessageText.Get(57100) + loLdcommon.gcFirmnumber + MessageText.Get(8460);
 
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
-                int cloDatasecond = loLdcommon.moDataadapter.Fill(loDatasecond);
+                loLdcommon.moDataadapter.Fill(loDatasecond);
                 if (loDatasecond.Rows.Count == 0)
                 {
                     loLdcommon.gcErrormessage = "Firm number= " + loLdcommon.gcFirmnumber + " not available. Cannot proceed";
@@ -253,14 +253,14 @@ namespace Intellect
                     return null;
                 }
 
-                int cltnSettleamtnextbilldate = Convert.ToInt16(loDatasecond.Rows[0]["Exclude_Baddebtsfromntncal"]);
+                int lnExcludebaddebts = Convert.ToInt16(loDatasecond.Rows[0]["Exclude_Baddebtsfromntncal"]);
 
                 lcFilename = string.Empty;
                 if (tlGeneratefile)
                 {
                     lcFilename = lcTempfilepath + @"\" + loLdcommon.gcUserid.Trim() + MessageText.Get(36321) + DateTime.Now.ToString("yyyyMMddHHmm") + ".txt";
                 }
-                DataTable loResulter = new DataTable();
+                DataTable loFinancialposition = new DataTable();
 
                 lcSql = string.Empty;
                 lcSql += MessageText.Get(57375);
@@ -301,7 +301,7 @@ namespace Intellect
                     lcSql = lcSql + MessageText.Get(59392) + tcExchangecode.Replace("'", "''").Replace(MessageText.Get(1214), MessageText.Get(59443)) + MessageText.Get(1290);
                 }
                 lcSql += MessageText.Get(59488);
-                lcSql = lcSql + MessageText.Get(59575) + cltnSettleamtnextbilldate.ToString();
+                lcSql = lcSql + MessageText.Get(59575) + lnExcludebaddebts.ToString();
                 if (string.IsNullOrEmpty(tcFirmFilter))
                 {
                     lcSql = lcSql + MessageText.Get(59656) + loLdcommon.gcFirmnumber + MessageText.Get(8460);
@@ -349,7 +349,7 @@ namespace Intellect
                 lcSql = lcSql + MessageText.Get(59262) + loLdcommon.gnFinancialyear.ToString() + MessageText.Get(548);
                 lcSql = lcSql + MessageText.Get(58838) + tdFinancialupto.ToString(MessageText.Get(657)) + MessageText.Get(678);
                 lcSql += MessageText.Get(61176);
-                lcSql = lcSql + MessageText.Get(59575) + cltnSettleamtnextbilldate.ToString();
+                lcSql = lcSql + MessageText.Get(59575) + lnExcludebaddebts.ToString();
                 if (string.IsNullOrEmpty(tcFirmFilter))
                 {
                     lcSql = lcSql + MessageText.Get(59656) + loLdcommon.gcFirmnumber + MessageText.Get(8460);
@@ -406,7 +406,7 @@ namespace Intellect
                 lcSql = lcSql + MessageText.Get(59262) + loLdcommon.gnFinancialyear.ToString() + MessageText.Get(548);
                 lcSql = lcSql + MessageText.Get(58838) + tdFinancialupto.ToString(MessageText.Get(657)) + MessageText.Get(678);
                 lcSql += MessageText.Get(61176);
-                lcSql = lcSql + MessageText.Get(59575) + cltnSettleamtnextbilldate.ToString();
+                lcSql = lcSql + MessageText.Get(59575) + lnExcludebaddebts.ToString();
                 if (!String.IsNullOrEmpty(tcClientlike))
                 {
                     lcSql = lcSql + MessageText.Get(59333) + tcClientlike.Replace("'", "''") + MessageText.Get(381);
@@ -475,7 +475,7 @@ namespace Intellect
                 lcSql += MessageText.Get(66105);
 
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcSql, loLdcommon.gcConn);
-                int brulifescycle = loLdcommon.moDataadapter.Fill(loResulter);
+                loLdcommon.moDataadapter.Fill(loFinancialposition);
 
                 if (tlGeneratefile)
                 {
@@ -485,10 +485,10 @@ namespace Intellect
                                "~BaseCurrencyCode~BaseCurrencyName~SettlementCurrencyCode~SettlementCurrencyName~SettlementNumber~BranchCode~Branch_Name~Family~Subfamily~EmployeeCode~EmployeeName~SalesmanCode~SalesmanName~TeamleaderCode~TeamleaderName~IntroducerCode~IntroducerName~RelationshipManagerCode" +
                                "~RelationshipManagerName~CurDealerCode~CurDealerName");
 
-                    for (int lnDatacounter = 0; lnDatacounter <= loResulter.Rows.Count - 1; lnDatacounter++)
+                    for (int lnDatacounter = 0; lnDatacounter <= loFinancialposition.Rows.Count - 1; lnDatacounter++)
                     {
-                        loFiledata.WriteLine(Convert.ToString(loResulter.Rows[lnDatacounter]["Data_Seqno"]).Trim() + "`" +
-                                Convert.ToString(string.Format("{0:0.00}", Convert.ToDouble(loResulter.Rows[lnDatacounter]["Net_Rate"]))).Trim());
+                        loFiledata.WriteLine(Convert.ToString(loFinancialposition.Rows[lnDatacounter]["Data_Seqno"]).Trim() + "`" +
+                                string.Format("{0:0.00}", Convert.ToDouble(loFinancialposition.Rows[lnDatacounter]["Net_Rate"])).Trim());
                     }
                     if (loFiledata != null)
                     {
@@ -498,7 +498,7 @@ namespace Intellect
 
                 tcFinancialfile = lcFilename;
 
-                loLdcommon.gcErrormessage = "** The process has successfully retrieved data for " + loResulter.Rows.Count.ToString();
+                loLdcommon.gcErrormessage = "** The process has successfully retrieved data for " + loFinancialposition.Rows.Count.ToString();
 
                 if (loLdcommon.gcConn.State == ConnectionState.Open)
                 {
@@ -518,7 +518,7 @@ namespace Intellect
                 hdtEntertheloginidtoprocess.Dispose();
                 hdtEntertheloginidtoprocess = null;
 
-                return loResulter;
+                return loFinancialposition;
             }
             catch (Exception lopexc)
             {
