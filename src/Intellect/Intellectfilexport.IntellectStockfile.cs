@@ -157,7 +157,7 @@ namespace Intellect
                     }
 
                     // Fragment 7 always follows the filter list, whatever tnLoginFirm is. It feeds
-                    // only the setup query read into tbl3.
+                    // only the setup query read into tblSetup.
                     lcFirmquery7 = lcFirmquery7 + MessageText.Get(56616) + lcFirmfilter.Replace(MessageText.Get(1214), MessageText.Get(56691)) + MessageText.Get(1290);
                     
                 }
@@ -178,7 +178,7 @@ namespace Intellect
                 lcCommandtext = string.Empty;
                 string lcIsinvalidQuery = string.Empty;
 
-                // This setup query fills tbl3. The method reads only its first row, to decide
+                // This setup query fills tblSetup. The method reads only its first row, to decide
                 // whether the ISIN validity block is built.
                 lcCommandtext += MessageText.Get(68025);
                 lcCommandtext += MessageText.Get(68040);
@@ -188,8 +188,8 @@ namespace Intellect
                 // The adapter is kept on loLdcommon and replaced for each query. Only the last one
                 // is disposed, in the finally block.
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcCommandtext, loLdcommon.gcConn);
-                DataTable tbl3 = new DataTable();
-                loLdcommon.moDataadapter.Fill(tbl3);
+                DataTable tblSetup = new DataTable();
+                loLdcommon.moDataadapter.Fill(tblSetup);
 
                 // This query fills tblFilename only to give it its column schema and any starting
                 // rows. The file name rows added later depend on those columns already existing.
@@ -199,14 +199,14 @@ namespace Intellect
                 lcCommandtext += MessageText.Get(1100);
 
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcCommandtext, loLdcommon.gcConn);
-                int lnCount = loLdcommon.moDataadapter.Fill(tblFilename);
+                loLdcommon.moDataadapter.Fill(tblFilename);
 
 
-                // This reads row 0 of tbl3 with no count check. If the setup query returns no
+                // This reads row 0 of tblSetup with no count check. If the setup query returns no
                 // rows, or a DBNull value here, an exception is thrown and the catch block handles
                 // it. A nonzero value turns the validity block on; zero leaves lcIsinvalidQuery
                 // empty.
-                if (Convert.ToDouble(tbl3.Rows[0][MessageText.Get(68259)]) != 0)
+                if (Convert.ToDouble(tblSetup.Rows[0][MessageText.Get(68259)]) != 0)
                 {
                     lcIsinvalidQuery += MessageText.Get(68286);
                     lcIsinvalidQuery += MessageText.Get(68309);
@@ -773,7 +773,7 @@ namespace Intellect
                 lcCommandtext += MessageText.Get(119406);
                 lcCommandtext += MessageText.Get(119471);
                 lcCommandtext += MessageText.Get(119536);
-                // The validity block goes in here. When the tbl3 value was zero it is the empty
+                // The validity block goes in here. When the tblSetup value was zero it is the empty
                 // string and adds nothing.
                 lcCommandtext += lcIsinvalidQuery;
                 lcCommandtext += MessageText.Get(119607);
@@ -1319,7 +1319,7 @@ namespace Intellect
                 loLdcommon.moDataadapter = new OracleDataAdapter(lcCommandtext, loLdcommon.gcConn);
                 // All holdings are loaded into memory at once. Row order from the query decides
                 // how the write loop groups rows into files.
-                int Recordcount5 = loLdcommon.moDataadapter.Fill(tblStockdetails);
+                loLdcommon.moDataadapter.Fill(tblStockdetails);
 
                 // No stock rows counts as a failure. The outputs are set to null, the details
                 // table is released, and no file is created.
@@ -1338,25 +1338,25 @@ namespace Intellect
                     return;
                 }
 
-                string filepath;
+                string lcFilepath;
 
                 // A blank path falls back to the user temp folder. The path is joined to file
                 // names by plain string concatenation with a separator text, not with
                 // Path.Combine.
                 if (tcFilepath.Trim() == string.Empty)
                 {
-                    filepath = Path.GetTempPath();
+                    lcFilepath = Path.GetTempPath();
                 }
                 else
                 {
-                    filepath = tcFilepath.Trim();
+                    lcFilepath = tcFilepath.Trim();
                 }
 
                 // If the directory cannot be created the method returns without writing anything.
                 // The file list output still holds whatever the schema query filled.
-                if (!Directory.Exists(filepath))
+                if (!Directory.Exists(lcFilepath))
                 {
-                    if (!loLdcommon.Createdirectory(filepath))
+                    if (!loLdcommon.Createdirectory(lcFilepath))
                     {
                         return;
                     }
@@ -1364,13 +1364,13 @@ namespace Intellect
 
                 // Branch code taken from the first row. Its files are opened before the loop, and
                 // the loop opens new ones only when this code changes.
-                string lcBcode = Convert.ToString(tblStockdetails.Rows[0][MessageText.Get(36289)]);
+                string lcBranchcode = Convert.ToString(tblStockdetails.Rows[0][MessageText.Get(36289)]);
                 // Each branch file name is folder + separator + trimmed branch code + joiner + the
                 // caller-supplied base name, so each branch gets its own files for the ISIN, cost
                 // and non-ISIN base names.
-                string lcFilename = filepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[0][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcIsinHoldfile;
-                string lcFilenameisincost = filepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[0][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcCostHoldfile;
-                string lcFilenamenonisin = filepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[0][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcNonIsinHoldfile;
+                string lcFilename = lcFilepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[0][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcIsinHoldfile;
+                string lcFilenameisincost = lcFilepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[0][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcCostHoldfile;
+                string lcFilenamenonisin = lcFilepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[0][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcNonIsinHoldfile;
 
                 DataRow loFilenames = null;
                 loFilenames = tblFilename.NewRow();
@@ -1397,7 +1397,7 @@ namespace Intellect
                 if (tnIpaddress == 1)
                 {
 
-                    loStockwriterisin = new StreamWriter(filepath + MessageText.Get(36318) + tcIsinHoldfile);
+                    loStockwriterisin = new StreamWriter(lcFilepath + MessageText.Get(36318) + tcIsinHoldfile);
                     // The header line depends on the version text. Any version text other than the
                     // two recognised values writes no header, and the row writer writes no ISIN
                     // rows either.
@@ -1410,8 +1410,8 @@ namespace Intellect
                         loStockwriterisin.WriteLine(MessageText.Get(153216));
                     }
 
-                    loStockwritermf = new StreamWriter(filepath + MessageText.Get(36318) + tcNonIsinHoldfile);
-                    loStockwritermfcost = new StreamWriter(filepath + MessageText.Get(36318) + tcCostHoldfile);
+                    loStockwritermf = new StreamWriter(lcFilepath + MessageText.Get(36318) + tcNonIsinHoldfile);
+                    loStockwritermfcost = new StreamWriter(lcFilepath + MessageText.Get(36318) + tcCostHoldfile);
                     // The combined cost file always starts with the cost header. The combined
                     // non-ISIN file gets no header.
                     loStockwritermfcost.WriteLine(MessageText.Get(153410));
@@ -1436,11 +1436,11 @@ namespace Intellect
 
                 loStockwriternonisin = new StreamWriter(lcFilenamenonisin);
 
-                string lcStr = string.Empty;
+                string lcQtykey = string.Empty;
                 double lnqty = 0d;
                 // The field separator is the same text used as the list separator in the firm
                 // filter.
-                string lcSeperator = MessageText.Get(1214);
+                string lcSeparator = MessageText.Get(1214);
                 int i = 0;
 
 
@@ -1450,8 +1450,8 @@ namespace Intellect
                 {
                     // A change of branch code rotates files only when tnIpaddress is 1. Otherwise
                     // every row, whatever its branch, goes into the first branch's files, and
-                    // lcBcode never changes.
-                    if (lcBcode != Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(36289)]))
+                    // lcBranchcode never changes.
+                    if (lcBranchcode != Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(36289)]))
                     {
                         if (tnIpaddress == 1)
                         {
@@ -1472,8 +1472,8 @@ namespace Intellect
                                 loStockwriternonisin.Close();
                             }
 
-                            lcBcode = Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(36289)]);
-                            lcFilename = filepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcIsinHoldfile;
+                            lcBranchcode = Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(36289)]);
+                            lcFilename = lcFilepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcIsinHoldfile;
                             loStockwriter = new StreamWriter(lcFilename);
 
                             if (tcVersioncontrol.Trim() == MessageText.Get(36324))
@@ -1490,7 +1490,7 @@ namespace Intellect
                             loFilenames[MessageText.Get(41758)] = 0;
                             tblFilename.Rows.Add(loFilenames);
 
-                            lcFilenameisincost = filepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcCostHoldfile;
+                            lcFilenameisincost = lcFilepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcCostHoldfile;
                             loStockwritercost = new StreamWriter(lcFilenameisincost);
                             loStockwritercost.WriteLine(MessageText.Get(153410));
 
@@ -1499,7 +1499,7 @@ namespace Intellect
                             loFilenames[MessageText.Get(41758)] = 0;
                             tblFilename.Rows.Add(loFilenames);
 
-                            lcFilenamenonisin = filepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcNonIsinHoldfile;
+                            lcFilenamenonisin = lcFilepath + MessageText.Get(36318) + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(36289)]).Trim() + MessageText.Get(36321) + tcNonIsinHoldfile;
                             loFilenames = tblFilename.NewRow();
                             loFilenames[MessageText.Get(41739)] = lcFilenamenonisin;
                             loFilenames[MessageText.Get(41758)] = 1;
@@ -1511,9 +1511,9 @@ namespace Intellect
                     // lnqty is a running balance for each value of this key column. It is reset to
                     // the row's quantity whenever the key differs from the previous row, so rows
                     // sharing a key must be adjacent.
-                    if (lcStr != Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153471)]))
+                    if (lcQtykey != Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153471)]))
                     {
-                        lcStr = Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153471)]);
+                        lcQtykey = Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153471)]);
                         lnqty = Convert.ToDouble(tblStockdetails.Rows[i][MessageText.Get(153494)]);
                     }
                     // Deduction happens only when the reference column is non-empty (DBNull
@@ -1562,19 +1562,19 @@ namespace Intellect
                             // Field order: key, column, deducted amount, column, computed
                             // quantity, column. The number is written with ToString() under the
                             // current culture, so the decimal mark follows the machine settings.
-                            loStockwriter.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153623)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim() + lcSeperator + lnfinalqty.ToString() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153711)]).Trim());
+                            loStockwriter.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153623)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim() + lcSeparator + lnfinalqty.ToString() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153711)]).Trim());
                         }
                         else if (tcVersioncontrol.Trim() == MessageText.Get(41800))
                         {
                             // The second version writes the same six fields plus a fixed trailing
                             // text, to match the longer header written for that version.
-                            loStockwriter.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153623)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim() + lcSeperator + lnfinalqty.ToString() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153711)]).Trim() + MessageText.Get(153732));
+                            loStockwriter.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153623)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim() + lcSeparator + lnfinalqty.ToString() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153711)]).Trim() + MessageText.Get(153732));
                         }
 
                     }
                     else
                     {
-                        loStockwriternonisin.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153757)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim());
+                        loStockwriternonisin.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153757)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim());
                     }
 
                     // The combined files get the same line as the branch file, so a branch file
@@ -1585,26 +1585,26 @@ namespace Intellect
                         {
                             if (tcVersioncontrol.Trim() == MessageText.Get(36324))
                             {
-                                loStockwriterisin.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153623)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim() + lcSeperator + lnfinalqty.ToString() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153711)]).Trim());
+                                loStockwriterisin.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153623)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim() + lcSeparator + lnfinalqty.ToString() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153711)]).Trim());
                             }
                             else if (tcVersioncontrol.Trim() == MessageText.Get(41800))
                             {
-                                loStockwriterisin.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153623)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim() + lcSeperator + lnfinalqty.ToString() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153711)]).Trim() + MessageText.Get(153732));
+                                loStockwriterisin.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153623)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim() + lcSeparator + lnfinalqty.ToString() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153711)]).Trim() + MessageText.Get(153732));
                             }
                         }
                         else
                         {
-                            loStockwritermf.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153757)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim());
+                            loStockwritermf.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153757)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153558)]).Trim());
                         }
                     }
 
                     // The cost line is written for every row, ISIN or not, in a four-field layout
                     // of key, column and two cost columns.
-                    loStockwritercost.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153770)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153787)]).Trim());
+                    loStockwritercost.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153770)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153787)]).Trim());
 
                     if (tnIpaddress == 1)
                     {
-                        loStockwritermfcost.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153770)]).Trim() + lcSeperator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153787)]).Trim());
+                        loStockwritermfcost.WriteLine(Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(41872)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153692)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153770)]).Trim() + lcSeparator + Convert.ToString(tblStockdetails.Rows[i][MessageText.Get(153787)]).Trim());
                     }
                     i++;
                 }
@@ -1650,8 +1650,8 @@ namespace Intellect
                 loStockwriternonisin = null;
                 loStockwritermf = null;
                 lcCommandtext = null;
-                tbl3?.Dispose();
-                tbl3 = null;
+                tblSetup?.Dispose();
+                tblSetup = null;
                 // A success message is also reported through gcErrormessage, so callers tell
                 // success from failure by its text, not by whether it is set.
                 loLdcommon.gcErrormessage = MessageText.Get(43355);
